@@ -19,11 +19,9 @@ using Nethereum.Signer;
 using SimpleJSON;
 using Roshambo;
 using Roshambo.Blockchain;
-using Roshambo.Aync;
 using Roshambo.Networking;
 using Roshambo.Scripts;
 using Roshambo.Scripts.Gameplay;
-using Roshambo.Scripts.P2PMarket;
 
 
 public class CardFace : MonoBehaviour
@@ -531,7 +529,7 @@ public class MarketplaceController : MonoBehaviour
     public void SellPressed() {
         currentScreen = SCREEN.SELL;
         home.SetActive(false);
-        selling.SetActive(false);
+        selling.SetActive(true);
     }
 
     public void BuyNewPressed() {
@@ -651,29 +649,37 @@ public class ActiveMatchController : MonoBehaviour
     }
 
     public void getPageOfListings(int page) { 
+        currentPage = page;
+        for (int i = 0; i < matches.Count; i++)
+        {
+            matches[i].SetActive(i / listingsPerPage == page);
+        }
     }
 
     public void LoadMatchListings(){
 
         //destroy old match listings
-        MatchListing[] _matches = ScrollContent.GetComponentsInChildren<MatchListing>();
+        MatchListing[] _matches = ScrollContent.GetComponentsInChildren<MatchListing>(true);
         foreach(MatchListing m in _matches)
         {
             Destroy(m.gameObject);
         }
 
+        matches.Clear();
         int addedCounter = 0;
         foreach(MatchData m in Static.MatchHistory)
         {
-            if(m.status == RSBE.MATCH_STATUS.ACTIVE || m.status == RSBE.MATCH_STATUS.NEW)
+            if(m.status == RSBE.MATCH_STATUS.ACTIVE || m.status == RSBE.MATCH_STATUS.WAITING)
             {
                 GameObject instance = Instantiate(ListingPrefab, ScrollContent.transform);
                 instance.GetComponent<MatchListing>().LoadMatch(m);
+                matches.Add(instance);
                 addedCounter++;
             }
         }
 
         noMatchesMessage.gameObject.SetActive(addedCounter == 0);
+        getPageOfListings(currentPage);
 
         var scrollTransform = ScrollContent.GetComponent<RectTransform>();
         Vector2 scrollSize = scrollTransform.sizeDelta;
@@ -742,7 +748,7 @@ public class CardSelectController : MonoBehaviour
         Dictionary<string, CardSelection> currentSelections = Static.playerData.CardSelectionsByMatchID;
         foreach (MatchData m in Static.MatchHistory)
         {
-            if(m.status == RSBE.MATCH_STATUS.ACTIVE || m.status == RSBE.MATCH_STATUS.NEW)
+            if(m.status == RSBE.MATCH_STATUS.ACTIVE || m.status == RSBE.MATCH_STATUS.WAITING)
             {
                 // A leading "* " marks a match that already has cards selected. The id is cut to 5
                 // characters, so a match id shorter than 5 characters would throw here.

@@ -77,7 +77,7 @@ public class GameMenuController : MonoBehaviour
     {
         // Fetches fresh match data by id, and the Gameplay scene loads only once that data has
         // arrived in the callback.
-        StartCoroutine(ServerManager.GetMatchData(nextMatch.id, (MatchData nextMatch) => {
+        StartCoroutine(ServerManager.GetMatchData(Static.nextMatch.id, (MatchData nextMatch) => {
             Static.currentMatch = nextMatch;
             nextMatch = null;
             SceneManager.LoadScene("Gameplay");

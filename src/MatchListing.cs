@@ -32,5 +32,7 @@ public class MatchListing : MonoBehaviour
     public void EnterMatch() {
         ServerManager.EnterMatch(id);
     }
-    public void QuitMatch() { }
+    public void QuitMatch() {
+        ServerManager.LeaveMatch(id);
+    }
 }

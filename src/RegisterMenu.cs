@@ -244,6 +244,7 @@ public class RegisterMenu : MonoBehaviour
 
     void LoginIssueAfterRegistration()
     {
+        BackButtonPressed();
     }
     #endregion
 

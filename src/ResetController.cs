@@ -20,10 +20,37 @@ public class ResetController : MonoBehaviour
     [SerializeField]
     private Spinner spinner;
 
+    /// <summary>
+    /// Checks the new password as the other forms do (minimum length, matching repeat), then sends
+    /// the code and the hashed password for the saved email.
+    /// </summary>
     public void submitPressed()
     {
-        Debug.LogWarning("Submit Reset Confirmation (Not Implemented)");
+        if (newPassword.text.Length < RSBE.PASSWORD_MIN_LENGTH)
+        {
+            ShowValidationMessage(Lang.Say("password_length_error"));
+        }
+        else if (newPassword.text != passwordRepeat.text)
+        {
+            ShowValidationMessage(Lang.Say("password_mismatch"));
+        }
+        else
+        {
+            ShowValidationMessage("");
+            submit.gameObject.SetActive(false);
+            spinner.Spin();
+            StartCoroutine(ServerManager.PasswordResetConfirmation(Static.email, verifyCode.text, Hasher.Hash(newPassword.text), () =>
+            {
+                spinner.Stop();
+                submit.gameObject.SetActive(true);
+                ShowValidationMessage(Lang.Say("password_reset_sent"));
+            }));
+        }
     }
 
-    
+    public void ShowValidationMessage(string msg)
+    {
+        validationMessage.text = msg;
+    }
+
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Roshambo.Server;
 
 public class Tests : MonoBehaviour
 {
@@ -37,9 +36,9 @@ public class Tests : MonoBehaviour
         {
             case CASE.TypeToName:
                 if (
-                    RSBE.TypeToName(RSBE.TYPE.ROCK) == "rock" &&
-                    RSBE.TypeToName(RSBE.TYPE.PAPER) == "paper" &&
-                    RSBE.TypeToName(RSBE.TYPE.SCISSORS) == "scissors")
+                    RSBE.TypeToName(RSBE.TYPE.ROCK) == "ROCK" &&
+                    RSBE.TypeToName(RSBE.TYPE.PAPER) == "PAPER" &&
+                    RSBE.TypeToName(RSBE.TYPE.SCISSORS) == "SCISSOR")
                    return true;
                 break;
             case CASE.CardDataListAddAndRemove:

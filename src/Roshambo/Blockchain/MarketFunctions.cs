@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Blockchain.Contracts.MarketPlace.ContractDefinition;
-using Blockchain.Contracts.CardInventory.ContractDefinition;
 using System;
 using Nethereum.ABI.Model;
 using System.CodeDom.Compiler;

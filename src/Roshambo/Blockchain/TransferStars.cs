@@ -77,7 +77,7 @@ namespace Roshambo.Blockchain
                     Debug.Log("Star tx submitted: " + request.Result);
 
                     // Get the transaction receipt (contains info on the status of the simulated transaction)
-                    StartCoroutine(ContractService.CheckTransactionReceiptIsMined(_url, request.Result,
+                    StartCoroutine(CheckTransactionReceiptIsMined(_url, request.Result,
                         (mined) =>
                         {
                             Debug.Log(mined ? "TX Success" : "TX Failed");

@@ -251,7 +251,7 @@ namespace Roshambo.Networking
       Static.routines.StartCoroutine(TransferStars.Instance.StarTransaction(result, match.rounds));
       Static.modal.ShowBlockchainProcess(Lang.Say("star_transfer_message"));
 
-      while (result.value==TRANSFER_RESULT.NULL || result.value == TRANSFER_RESULT.PENDING)
+      while (result.value==TRANSFER_RESULT.NONE || result.value == TRANSFER_RESULT.PENDING)
         yield return null;
 
       Static.modal.EndBlockchainProcess();
@@ -369,6 +369,7 @@ namespace Roshambo.Networking
       // The reset is sent as DELETE with its values in headers, so the content dictionary is never
       // sent.
       var req = UnityWebRequest.Delete(API.RESET_PASSWORD);
+      req.downloadHandler = new DownloadHandlerBuffer();
       req.SetRequestHeader("key", code);
       req.SetRequestHeader("newPass", newPassword );
       req.SetRequestHeader("email", email );

@@ -9,6 +9,7 @@ using BestHTTP.SocketIO;
 using TMPro;
 
 using static RSBE;
+using Roshambo.Networking;
 using static Roshambo.Networking.ServerManager;
 
 namespace Roshambo.Scripts.Gameplay

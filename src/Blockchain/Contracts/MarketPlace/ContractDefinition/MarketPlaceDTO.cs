@@ -10,6 +10,124 @@ using Nethereum.Contracts;
 
 namespace Blockchain.Contracts.MarketPlace.ContractDefinition
 {
+
+
+    public partial class MarketPlaceDeployment : MarketPlaceDeploymentBase
+    {
+        public MarketPlaceDeployment() : base(BYTECODE) { }
+        public MarketPlaceDeployment(string byteCode) : base(byteCode) { }
+    }
+
+    public class MarketPlaceDeploymentBase : ContractDeploymentMessage
+    {
+        /// <summary>
+        /// The contract's bytecode is not known here: a blank placeholder.
+        /// </summary>
+        public static string BYTECODE = "";
+        public MarketPlaceDeploymentBase() : base(BYTECODE) { }
+        public MarketPlaceDeploymentBase(string byteCode) : base(byteCode) { }
+    }
+
+    public partial class Available_token_countFunction : Available_token_countFunctionBase { }
+
+    [Function("available_token_count", "uint256")]
+    public class Available_token_countFunctionBase : FunctionMessage
+    {
+
+    }
+
+    public partial class BidOnTokenFunction : BidOnTokenFunctionBase { }
+
+    [Function("bidOnToken")]
+    public class BidOnTokenFunctionBase : FunctionMessage
+    {
+        [Parameter("uint256", "token_id", 1)]
+        public virtual BigInteger Token_id { get; set; }
+        [Parameter("uint256", "amount", 2)]
+        public virtual BigInteger Amount { get; set; }
+        [Parameter("uint256", "auction_type", 3)]
+        public virtual BigInteger Auction_type { get; set; }
+    }
+
+    public partial class BidderDetailsFunction : BidderDetailsFunctionBase { }
+
+    [Function("bidderDetails", typeof(BidderDetailsOutputDTO))]
+    public class BidderDetailsFunctionBase : FunctionMessage
+    {
+        [Parameter("uint256", "", 1)]
+        public virtual BigInteger ReturnValue1 { get; set; }
+    }
+
+    public partial class BuyCardFromAdminFunction : BuyCardFromAdminFunctionBase { }
+
+    [Function("buyCardFromAdmin")]
+    public class BuyCardFromAdminFunctionBase : FunctionMessage
+    {
+        [Parameter("uint256", "token_type", 1)]
+        public virtual BigInteger Token_type { get; set; }
+    }
+
+    public partial class Buy_CardFunction : Buy_CardFunctionBase { }
+
+    [Function("buy_Card")]
+    public class Buy_CardFunctionBase : FunctionMessage
+    {
+        [Parameter("uint256", "tokenid_", 1)]
+        public virtual BigInteger Tokenid_ { get; set; }
+        [Parameter("string", "ipfs_contract", 2)]
+        public virtual string Ipfs_contract { get; set; }
+    }
+
+    public partial class ChangeGalreRelCommisionFunction : ChangeGalreRelCommisionFunctionBase { }
+
+    [Function("changeGalreRelCommision")]
+    public class ChangeGalreRelCommisionFunctionBase : FunctionMessage
+    {
+        [Parameter("uint256", "new_commision", 1)]
+        public virtual BigInteger New_commision { get; set; }
+    }
+
+    public partial class CloseBiddingFunction : CloseBiddingFunctionBase { }
+
+    [Function("closeBidding")]
+    public class CloseBiddingFunctionBase : FunctionMessage
+    {
+        [Parameter("uint256", "tokenId", 1)]
+        public virtual BigInteger TokenId { get; set; }
+    }
+
+    public partial class Enlist_token_for_auctionFunction : Enlist_token_for_auctionFunctionBase { }
+
+    [Function("enlist_token_for_auction")]
+    public class Enlist_token_for_auctionFunctionBase : FunctionMessage
+    {
+        [Parameter("uint256", "tokenId", 1)]
+        public virtual BigInteger TokenId { get; set; }
+        [Parameter("uint256", "token_reserve_price", 2)]
+        public virtual BigInteger Token_reserve_price { get; set; }
+        [Parameter("uint256", "auction_type", 3)]
+        public virtual BigInteger Auction_type { get; set; }
+    }
+
+    public partial class GetBidStatus_for_tokenFunction : GetBidStatus_for_tokenFunctionBase { }
+
+    [Function("getBidStatus_for_token", typeof(GetBidStatus_for_tokenOutputDTO))]
+    public class GetBidStatus_for_tokenFunctionBase : FunctionMessage
+    {
+        [Parameter("uint256", "tokenId", 1)]
+        public virtual BigInteger TokenId { get; set; }
+    }
+
+    public partial class GetBidStatus_for_token_ownershipFunction : GetBidStatus_for_token_ownershipFunctionBase { }
+
+    [Function("getBidStatus_for_token_ownership", typeof(GetBidStatus_for_token_ownershipOutputDTO))]
+    public class GetBidStatus_for_token_ownershipFunctionBase : FunctionMessage
+    {
+        [Parameter("uint256", "tokenId", 1)]
+        public virtual BigInteger TokenId { get; set; }
+    }
+
+    public partial class Get_Bid_winnerFunction : Get_Bid_winnerFunctionBase { }
     [Function("get_Bid_winner", "address")]
     public partial class Get_Bid_winnerFunctionBase : FunctionMessage
     {
