@@ -11,7 +11,7 @@ public partial class Lang
     /// </summary>
     public static void Initialize()
     {
-        string path = Path.Combine(Path.GetDirectoryName(typeof(Lang).Assembly.Location), "Language", "localization.json");
+        string path = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Language", "localization.json");
         Translations = JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, string>>>(File.ReadAllText(path));
         if (language == null)
         {

@@ -28,12 +28,17 @@ public sealed class ServerFixture : IDisposable
         {
             RedirectStandardOutput = true, UseShellExecute = false,
         });
-        string line;
-        while ((line = server.StandardOutput.ReadLine()) != null && !line.Contains("listening on")) { }
-        if (line == null) throw new InvalidOperationException("the server stand-in did not start");
-        server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (Output) Output.Add(e.Data); };
+        var listening = new System.Threading.ManualResetEvent(false);
+        string port = null;
+        server.OutputDataReceived += (s, e) =>
+        {
+            if (e.Data == null) return;
+            lock (Output) Output.Add(e.Data);
+            if (port == null && e.Data.StartsWith("listening on")) { port = e.Data.Substring(13).Trim(); listening.Set(); }
+        };
         server.BeginOutputReadLine();
-        Static.serverUrl = "http://127.0.0.1:" + line.Substring(line.LastIndexOf(' ') + 1).Trim();
+        if (!listening.WaitOne(20000)) throw new InvalidOperationException("the server stand-in did not start");
+        Static.serverUrl = "http://127.0.0.1:" + port;
         Static.ethNetworkURL = Static.serverUrl + "/rpc";
     }
 
