@@ -66,6 +66,9 @@ public abstract class GameTest
 
     protected GameTest(ServerFixture server)
     {
+        // The connection a previous test left open would still deliver its events.
+        ServerManager.socket?.Manager.Close();
+        ServerManager.socket = null;
         Host.Reset();
         Debug.unityLogger.logEnabled = true;
         Application.logMessageReceived += (message, stack, type) => { lock (Logs) Logs.Add(message); };
