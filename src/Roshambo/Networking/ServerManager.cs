@@ -448,6 +448,11 @@ namespace Roshambo.Networking
     public static void LoadPlayer(Dictionary<string, System.Object> data)
     {
       PlayerData playerData = new PlayerData(data["username"] as string);
+      // A repeated Connection (RefreshConnection, e.g. from card select) keeps the player's selections.
+      if (Static.playerData != null && Static.playerData.username == playerData.username) {
+        playerData.nextCardSelection = Static.playerData.nextCardSelection;
+        playerData.CardSelectionsByMatchID = Static.playerData.CardSelectionsByMatchID;
+      }
 
       Static.username = data["username"] as string;
       Static.email = data["email"] as string;
@@ -469,6 +474,8 @@ namespace Roshambo.Networking
           // usedCards is matched against the original boxed object, so a used id only hides a card
           // when the number type is the same in both lists.
           if (usedCards.Contains(cardIdObj)) continue;
+          // Cards held in a selection stay out of stock.
+          if (playerData.CardSelectionsByMatchID.Values.Append(playerData.nextCardSelection).Any(s => s.cards.Any(c => c != null && c.id == cardId))) continue;
 
           var type = StringToType(cardType);
           var newCard = new CardData(cardId, type, playerData.username);
