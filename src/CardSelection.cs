@@ -14,8 +14,6 @@ public class CardSelection {
         Count = 0;
     }
 
-    private static CardSelection PlaceholderSelection;
-
     public void assignToMatch(string id) {
         matchID = id;
     }
@@ -54,19 +52,17 @@ public class CardSelection {
     }
 
     /// <summary>
-    /// Lazily built shared selection filling every slot with negative ids, for example -10, -20,
-    /// -30, so they never clash with real ones.
+    /// A new selection on each call (a match removes its played cards from it), filling every slot
+    /// with negative ids, for example -10, -20, -30, so they never clash with real ones.
     /// </summary>
     public static CardSelection Placeholder {
         get {
-            if(PlaceholderSelection == null) {
-                PlaceholderSelection = new CardSelection();
-                for (int i = 0; i < RSBE.cardGridSize; ++i) {
-                    CardData temp = new CardData((i + 1) * -10, RSBE.TYPE.NONE, "placeholder");
-                    PlaceholderSelection.addCard(temp, i);
-                }
+            var placeholder = new CardSelection();
+            for (int i = 0; i < RSBE.cardGridSize; ++i) {
+                CardData temp = new CardData((i + 1) * -10, RSBE.TYPE.NONE, "placeholder");
+                placeholder.addCard(temp, i);
             }
-            return PlaceholderSelection;
+            return placeholder;
         }
     }
 

@@ -57,8 +57,8 @@ namespace Roshambo.Scripts.Gameplay
             // do not shrink the card.
             var scale = 1.0f * transform.localScale;
             // The card narrows toward 0.1 wide, swaps faces when it is near edge-on, then widens
-            // again. The 0.01 threshold assumes a start width of at least about 10.
-            while (transform.localScale.x > 0.01f * scale.x)
+            // again.
+            while (transform.localScale.x > 0.1f + 0.01f * scale.x)
             {
                 transform.localScale = Vector3.Lerp(transform.localScale, new Vector3(0.1f, scale.y, scale.z), Time.deltaTime / 0.1f);
                 yield return null;

@@ -229,8 +229,7 @@ namespace Roshambo.Scripts.Gameplay
 
         void LoadOpponent()
         {
-            opponent.data.nextCardSelection = CardSelection.Placeholder;
-            opponentGrid.cardSelection = CardSelection.Placeholder;
+            opponent.data.nextCardSelection = opponentGrid.cardSelection = CardSelection.Placeholder;
 
         }
 
