@@ -159,6 +159,7 @@ public class GameplayTests : GameTest
         Assert.True(Host.RunUntil(() => Host.ActiveScene == "Result"));
         Host.Frame();
         Assert.Equal("YOU WIN", result.text);
+        Assert.NotEqual("No Opponent", Scenes.modal.transform.Find("Prompt/Header").GetComponent<TMPro.TextMeshProUGUI>().text);
         resultCtl.Exit();
         Assert.True(Host.RunUntil(() => Host.ActiveScene == "GameMenu"));
     }

@@ -309,8 +309,8 @@ namespace Roshambo.Networking
       // the cached one.
       Static.routines.StartCoroutine(GetMatchData(Static.nextMatch.id, (nextMatch) =>
       {
-        Static.currentMatch = nextMatch;
-        // This only clears the lambda parameter; Static.nextMatch is left unchanged.
+        // The pending match takes the fresh state too, so WaitForOpponentTimeout sees both joined.
+        Static.currentMatch = Static.nextMatch = nextMatch;
         nextMatch = null;
         SceneManager.LoadScene("Gameplay");
       }));
