@@ -25,8 +25,8 @@ public static class Program
         // What a player does: open the login form, type, press the button.
         Scenes.mainMenu.ShowMenu(Scenes.loginSub);
         Host.Frame();
-        Input(Scenes.login, "Email").text = args[1];
-        Input(Scenes.login, "Password").text = args[2];
+        Scenes.Input(Scenes.login, "Email").text = args[1];
+        Scenes.Input(Scenes.login, "Password").text = args[2];
         Scenes.login.LoginPressed();
 
         if (!Host.RunUntil(() => Host.ActiveScene == "GameMenu" && Static.playerData != null, 30))
@@ -39,11 +39,6 @@ public static class Program
             ", SCISSORS " + player.stock[RSBE.TYPE.SCISSORS].Count);
         Environment.Exit(0);
         return 0;
-    }
-
-    static TMPro.TMP_InputField Input(Component form, string name)
-    {
-        return form.transform.Find(name).GetComponent<TMPro.TMP_InputField>();
     }
 
     static int Fail(string why)

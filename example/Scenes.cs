@@ -33,6 +33,12 @@ public static class Scenes
         return Obj(name, parent).AddComponent<T>();
     }
 
+    /// <summary>The input field of a form's child by name.</summary>
+    public static TMP_InputField Input(Component form, string name)
+    {
+        return form.transform.Find(name).GetComponent<TMP_InputField>();
+    }
+
     /// <summary>Sets the named serialized fields, given as name, value pairs.</summary>
     public static T Wire<T>(T target, params object[] fields) where T : UnityEngine.Object
     {
@@ -126,12 +132,6 @@ public static class Scenes
         prefab.AddComponent<SpriteRenderer>();
         prefab.AddComponent<ClipboardNotify>();
         return prefab;
-    }
-
-    static SubMenu SubMenu(string name, Component parent)
-    {
-        var go = Obj(name, parent);
-        return go.AddComponent<SubMenu>();
     }
 
     static void MainMenu()

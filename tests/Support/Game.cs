@@ -95,10 +95,7 @@ public abstract class GameTest
         Debug.unityLogger.logEnabled = true;
     }
 
-    protected static TMPro.TMP_InputField Input(Component form, string name)
-    {
-        return form.transform.Find(name).GetComponent<TMPro.TMP_InputField>();
-    }
+    protected static TMPro.TMP_InputField Input(Component form, string name) => Scenes.Input(form, name);
 
     protected static T Find<T>(Component form, string name) where T : Component
     {

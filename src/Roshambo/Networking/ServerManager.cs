@@ -461,6 +461,9 @@ namespace Roshambo.Networking
 
       var playerCards = data["cards"] as Dictionary<string, System.Object>;
       var usedCards = data["usedCards"] as List<System.Object>;
+      // Cards held in a selection stay out of stock.
+      var selectedIds = new HashSet<int>(playerData.CardSelectionsByMatchID.Values.Append(playerData.nextCardSelection)
+        .SelectMany(s => s.cards).Where(c => c != null).Select(c => c.id));
 
       foreach (var cardType in CardStringTypes)
       {
@@ -474,8 +477,7 @@ namespace Roshambo.Networking
           // usedCards is matched against the original boxed object, so a used id only hides a card
           // when the number type is the same in both lists.
           if (usedCards.Contains(cardIdObj)) continue;
-          // Cards held in a selection stay out of stock.
-          if (playerData.CardSelectionsByMatchID.Values.Append(playerData.nextCardSelection).Any(s => s.cards.Any(c => c != null && c.id == cardId))) continue;
+          if (selectedIds.Contains(cardId)) continue;
 
           var type = StringToType(cardType);
           var newCard = new CardData(cardId, type, playerData.username);
