@@ -31,7 +31,7 @@ public class LoginMenu : MonoBehaviour
     {
         // Prefills the email from an earlier session; with no known email the reset button starts
         // hidden.
-        if (Static.email != null)
+        if (!string.IsNullOrEmpty(Static.email))
         {
             email.text = Static.email;
         } else
@@ -177,6 +177,8 @@ public class LoginMenu : MonoBehaviour
             yield break;
         } else if (confirmation.choice == 2)
         {
+            // The reset form sends the code for this email, so it becomes the known email.
+            Static.email = email.text.ToLower();
             // The confirmation message appears only once the request's callback runs.
             StartCoroutine(ServerManager.PasswordForgotRequest(email.text, () =>
             {

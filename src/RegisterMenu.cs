@@ -137,9 +137,9 @@ public class RegisterMenu : MonoBehaviour
         // Abandons any creation already running so it starts over with the current password.
         if (walletCreation.IsAlive)
             resetWalletCreation();
-        // A wallet is created only when the address is empty, otherwise the existing address is
-        // reused; the loop polls once per frame.
-        if (Static.walletAddress == "")
+        // A wallet is created only when there is no address (empty, or null after an aborted
+        // creation), otherwise the existing address is reused; the loop polls once per frame.
+        if (string.IsNullOrEmpty(Static.walletAddress))
         {
             walletCreation.Start();
             ShowValidationMessage(Lang.Say("creating_wallet"));

@@ -22,7 +22,7 @@ public class ResetController : MonoBehaviour
 
     /// <summary>
     /// Checks the new password as the other forms do (minimum length, matching repeat), then sends
-    /// the code and the hashed password for the saved email.
+    /// the code and the hashed password for the email that the code was requested for.
     /// </summary>
     public void submitPressed()
     {

@@ -31,14 +31,15 @@ public class AccountTests : GameTest
     static void FillRegister(string name, string mail, string pass, string repeat) =>
         Fill(Scenes.register, "Username", name, "Email", mail, "Password", pass, "PasswordRepeat", repeat);
 
-    /// <summary>Forgot password from the login form, then the reset form with the code the server printed.</summary>
-    static void ResetErin(string pass)
+    /// <summary>Forgot password for the email typed in the login form, then the reset form with the code the server printed.</summary>
+    static void ResetErin(string pass, string remembered)
     {
         Boot();
-        Static.email = (string)User("erin")["email"]; // the email this device remembers
+        Static.email = remembered; // the email this device remembers
         Scenes.mainMenu.ShowMenu(Scenes.loginSub);
         Host.Frame();
-        Assert.Equal(Static.email, Input(Scenes.login, "Email").text);
+        Assert.Equal(remembered, Input(Scenes.login, "Email").text);
+        Fill(Scenes.login, "Email", (string)User("erin")["email"]);
         int seen;
         lock (ServerFixture.Output) seen = ServerFixture.Output.Count;
         Scenes.login.ResetPressed();
@@ -71,6 +72,7 @@ public class AccountTests : GameTest
     {
         OpenForm(() => Scenes.loginSub);
         var l = Scenes.login;
+        Assert.False(On(l, "ResetButton")); // no email is known on a fresh device
         foreach (var (mail, pass, key) in new[] { ("ab", "carolpass", "username_length_error"), ("carol", "carolpass", "email_invalid"), ("carol@example.com", "abc", "password_length_error") })
         {
             Fill(l, "Email", mail, "Password", pass);
@@ -150,6 +152,17 @@ public class AccountTests : GameTest
         Assert.Equal(Lang.Say("invalid_private_key"), Msg(Scenes.crypto));
         Assert.True(On(Scenes.cryptoSub));
         Assert.Null(Static.walletAddress);
+
+        // Registering again after backing out creates the new account's own wallet.
+        Scenes.mainMenu.ShowMenu(Scenes.registerSub);
+        var name = NewName();
+        FillRegister(name, name + "@example.com", "qwert", "qwert");
+        r.Register();
+        Assert.Equal(Lang.Say("creating_wallet"), Msg(r));
+        Assert.True(At("GameMenu", name));
+        Assert.Matches("^0x[0-9a-fA-F]{40}$", Static.walletAddress);
+        Assert.Contains("\"address\":\"" + Static.walletAddress, Static.encryptedJSON);
+        Assert.Equal(Static.privateKey, ZPlayerPrefs.GetString(Storage.PRIVATE_KEY));
     }
 
     [Fact]
@@ -233,11 +246,11 @@ public class AccountTests : GameTest
     }
 
     [Fact]
-    public void ForgotAndResetPasswordThenSignInWithTheNewOne()
+    public void ForgotAndResetPasswordThenQuickLoginWithTheNewOne()
     {
-        ResetErin("erinnew1");
-        Fill(Scenes.login, "Password", "erinnew1");
-        Scenes.login.LoginPressed();
+        // The device remembers another user; the reset goes to the email typed in the login form.
+        ResetErin("qwert", (string)User("carol")["email"]);
+        Scenes.mainMenu.QuickLogin();
         Assert.True(At("GameMenu", "erin"));
     }
 
@@ -256,14 +269,6 @@ public class AccountTests : GameTest
         Fill(r, "PasswordRepeat", "erinnew2");
         r.submitPressed();
         Assert.True(Host.RunUntil(() => Logged("Password Reset Request failed")));
-    }
-
-    [Fact]
-    public void QuickLoginSignsInTheSavedEmail()
-    {
-        ResetErin("qwert");
-        Scenes.mainMenu.QuickLogin();
-        Assert.True(At("GameMenu", "erin"));
     }
 
     [Fact]
