@@ -1,5 +1,6 @@
 using Roshambo.Networking;
 using System;
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 
@@ -33,6 +34,8 @@ public class MatchListing : MonoBehaviour
         ServerManager.EnterMatch(id);
     }
     public void QuitMatch() {
-        ServerManager.LeaveMatch(id);
+        // Ends the match as GameplayManager.quitMatch does, so the list's next refresh drops it.
+        ServerManager.socket.Emit("End_Game", new Dictionary<string, string> {
+            { "jwt_token", Static.sessionToken }, { "publickey", Static.walletAddress }, { "username", Static.username }, { "gameid", id } });
     }
 }

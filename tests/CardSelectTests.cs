@@ -122,8 +122,7 @@ public class CardSelectTests : MatchTest
         Assert.Equal("* " + id.Substring(0, 5) + "... vs.gina", matches.options[i].text);
         Assert.Equal(1, Static.playerData.CardSelectionsByMatchID[id].Count);
         ctl.StartMatchPressed();
-        Assert.True(Host.RunUntil(() => gina.Got("start_match_response")));
-        Assert.Equal(id, Static.nextMatch.id);
+        Assert.True(Host.RunUntil(() => Static.nextMatch.id == id));
         matches.value = 0;
         Assert.Equal(Lang.Say("new_match"), label.text);
         Assert.Equal(0, grid.CardList.Single().data.position);

@@ -101,25 +101,59 @@ public class GameMenuTests : MatchTest
         Assert.True(Shown(Scenes.matchSelectMenu) && !Shown(Scenes.gameModeMenu));
     }
 
-    [Fact]
-    public void PublicMatchPaysStarsWaitsAndStartsGameplayWhenTheOpponentJoins()
+    /// <summary>gina is queued; dave's client presses Public Match and starts paying.</summary>
+    string PressPublicMatch()
     {
         gina = Waiting("gina");
         SignIn("dave");
         Scene("Gameplay");
-        int stars = Static.playerData.stars;
         Select(1);
         Scenes.gameMenu.PublicMatchPressed();
-        Assert.True(Host.RunUntil(() => Text("BlockchainProcess/Message") == Lang.Say("waiting_for_opponent"), 60));
-        Assert.Equal("dave", gina.Last("start_match_response")["username"]);
-        var id = (string)gina.Last("new_match_response")["gameid"];
-        Assert.Equal(id, Static.nextMatch.id);
-        Assert.Equal(stars - 3, Stars("dave"));
-        Assert.True(Host.RunUntil(() => Text("Prompt/Header") == Lang.Say("no_opponent_header")));
-        gina.Emit("start_match", D(id));
-        Assert.True(Host.RunUntil(() => Host.ActiveScene == "Gameplay"));
+        Assert.True(Host.RunUntil(() => gina.Got("new_match_response")));
+        return (string)gina.Last("new_match_response")["gameid"];
+    }
+
+    /// <summary>Both players start the same match, and no dialog is left up on the client.</summary>
+    void BothStart(string id)
+    {
+        Assert.True(Host.RunUntil(() => Host.ActiveScene == "Gameplay" && gina.Last("start_match_response")["username"] as string == "dave", 60));
         Assert.Equal(id, Static.currentMatch.id);
         Assert.True(Static.currentMatch.BothJoined);
+        Host.RunFrames(5);
+        Assert.False(Scenes.modal.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PublicMatchClientFirstPaysWaitsRetriesAndStartsWhenTheOpponentJoins()
+    {
+        int stars = Stars("dave");
+        var id = PressPublicMatch();
+        Assert.True(Host.RunUntil(() => Text("BlockchainProcess/Message") == Lang.Say("waiting_for_opponent"), 60));
+        Assert.Equal(id, Static.nextMatch.id);
+        Assert.Equal(stars - 3, Stars("dave"));
+        Assert.False(gina.Got("start_match_response"));
+        Assert.True(Host.RunUntil(() => Text("Prompt/Header") == Lang.Say("no_opponent_header")));
+        // RETRY: the waiting dialog and the time limit start anew.
+        Scenes.modal.ChooseOption(1);
+        Assert.True(Host.RunUntil(() => Find<BlockchainProcess>(Scenes.modal, "BlockchainProcess").gameObject.activeSelf));
+        Assert.Equal(Lang.Say("waiting_for_opponent"), Text("BlockchainProcess/Message"));
+        Assert.True(Host.RunUntil(() => Scenes.modal.option.choice == 0 && Text("Prompt/Header") == Lang.Say("no_opponent_header")));
+        Scenes.modal.ChooseOption(1);
+        Host.Frame();
+        gina.Emit("start_match", D(id));
+        BothStart(id);
+    }
+
+    [Fact]
+    public void PublicMatchOpponentStartsWhileTheClientPays()
+    {
+        var id = PressPublicMatch();
+        gina.Emit("start_match", D(id));
+        Assert.True(Host.RunUntil(() => gina.Got("start_match_response")));
+        Assert.Equal("gina", gina.Last("start_match_response")["username"]);
+        Assert.Equal(Lang.Say("star_transfer_message"), Text("BlockchainProcess/Message"));
+        Assert.NotEqual("Gameplay", Host.ActiveScene);
+        BothStart(id);
     }
 
     [Fact]
@@ -156,9 +190,9 @@ public class GameMenuTests : MatchTest
         Assert.Equal("gina", Find<TextMeshProUGUI>(row, "opponentName").text);
         Assert.Equal(Lang.Say("waiting_to_start"), Find<TextMeshProUGUI>(row, "startDate").text);
         row.EnterMatch();
-        Assert.True(Host.RunUntil(() => gina.Got("start_match_response")));
-        Assert.Equal("dave", gina.Last("start_match_response")["username"]);
+        Assert.True(Host.RunUntil(() => Text("BlockchainProcess/Message") == Lang.Say("waiting_for_opponent")));
         Assert.Equal(id, Static.nextMatch.id);
+        Assert.False(gina.Got("start_match_response"));
     }
 
     [Fact]
@@ -181,12 +215,10 @@ public class GameMenuTests : MatchTest
         Assert.False(empty.activeSelf);
         Scenes.activeMatches.getPageOfListings(1);
         Assert.Equal(new[] { false, true }, Rows().Select(r => r.gameObject.activeSelf));
+        // Quitting from the list ends the match, so the next refresh drops its row.
         Rows()[0].QuitMatch();
-        Assert.True(Host.RunUntil(() => Logged("Leave game")));
-        Host.RunSeconds(5);
-        Assert.Equal(new[] { false, true }, Rows().Select(r => r.gameObject.activeSelf));
-        foreach (var id in ids) d.Emit("End_Game", D(id));
-        Host.RunSeconds(5);
+        Assert.True(Host.RunUntil(() => Rows().Select(r => r.match.id).SequenceEqual(new[] { ids[1] })));
+        d.Emit("End_Game", D(ids[1]));
         Assert.True(Host.RunUntil(() => Rows().Length == 0 && empty.activeSelf));
         Assert.Equal(170, content.sizeDelta.y);
         d.Close();

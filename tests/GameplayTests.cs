@@ -101,9 +101,9 @@ public class GameplayTests : GameTest
         Assert.True(Host.RunUntil(() => a.Got("new_match_response")));
         id = (string)a.Last("new_match_response")["gameid"];
         a.Emit("start_match", D("gameid", id));
-        Assert.True(Host.RunUntil(() => bob.Got("start_match_response")));
+        Assert.True(Host.RunUntil(() => a.Got("start_match_response")));
         bob.Emit("start_match", D("gameid", id));
-        Assert.True(Host.RunUntil(() => bob.Received.Count(r => r.Key == "start_match_response") == 2));
+        Assert.True(Host.RunUntil(() => bob.Got("start_match_response")));
         a.Close();
     }
 
@@ -141,8 +141,9 @@ public class GameplayTests : GameTest
         int n = Srv("socket Public bob");
         bob.Emit("Public", D());
         Assert.True(Host.RunUntil(() => Srv("socket Public bob") > n));
+        int started = Srv("socket start_match alice");
         gameMenu.PublicMatchPressed();
-        Assert.True(Host.RunUntil(() => bob.Got("start_match_response"), 30));
+        Assert.True(Host.RunUntil(() => Srv("socket start_match alice") > started, 30));
         bob.Emit("start_match", D("gameid", id = (string)bob.Last("new_match_response")["gameid"]));
         Assert.True(Host.RunUntil(() => Host.ActiveScene == "Gameplay"));
         Host.Frame();

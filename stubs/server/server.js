@@ -210,21 +210,20 @@ function handle(socket, ev, a, o, u) {
     return toPlayers(m, 'new_match_response', m);
   }
   const m = findMatch(o.gameid);
-  if (ev === 'leave_match') { if (m) socket.leave('match:' + m.gameid); return socket.emit('leave_match_response', { gameid: o.gameid }); }
+  if (ev === 'leave_match') return socket.emit('leave_match_response', { gameid: o.gameid });
   if (!m) return socket.emit('match_error', { message: 'No such match', gameid: o.gameid });
   const key = playerKey(m, u);
   if (!key) return socket.emit('match_error', { message: 'Not a player of this match', gameid: m.gameid });
   const side = matchSide.get(m.gameid);
 
   if (ev === 'start_match') {
-    socket.join('match:' + m.gameid);
-    if (!side.joined.has(key)) {
-      side.joined.add(key);
-      if (side.joined.size === 2 && m.status === 'waiting') {
-        m.player_joined = true; m.status = 'active'; m.start_date = new Date().toISOString();
-      }
-    }
-    return toPlayers(m, 'start_match_response', { username: u.username });
+    // The start that completes the join tells each player the other's name (each starts); any other
+    // start answers the sender alone with its own name (it waits, or enters a match both have joined).
+    if (side.joined.has(key) || side.joined.add(key).size < 2) return socket.emit('start_match_response', { username: u.username });
+    if (m.status === 'waiting') { m.player_joined = true; m.status = 'active'; m.start_date = new Date().toISOString(); }
+    const other = m[key === 'player1' ? 'player2' : 'player1'].username;
+    socket.emit('start_match_response', { username: other });
+    return toUser(other, 'start_match_response', { username: u.username });
   }
   if (ev === 'End_Game') {
     if (m.status !== 'COMPLETED') { m.status = 'aborted'; m.winner = key === 'player1' ? '2' : '1'; }

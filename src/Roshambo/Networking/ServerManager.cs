@@ -135,7 +135,9 @@ namespace Roshambo.Networking
           }
           else{
             Static.modal.ShowBlockchainProcess(Lang.Say("waiting_for_opponent"));
-            Static.modal.StartCoroutine(WaitForOpponentTimeout());
+            // Not on the modal: closing the modal, as the wait does before its dialog, stops the
+            // modal's coroutines.
+            Static.routines.StartCoroutine(WaitForOpponentTimeout());
           }
         }
         else{
@@ -241,7 +243,7 @@ namespace Roshambo.Networking
     }
 
     /// <summary>
-    /// Pays the stars for match.rounds and waits for the transfer to settle; NULL and PENDING both
+    /// Pays the stars for match.rounds and waits for the transfer to settle; NONE and PENDING both
     /// count as unsettled.
     /// </summary>
     static System.Collections.IEnumerator sendStarsForNewMatch(MatchData match)
@@ -287,9 +289,14 @@ namespace Roshambo.Networking
       var opt = new Option( Lang.Say("RETRY"), Lang.Say("CANCEL"));
 
       Static.modal.ShowOption(Lang.Say("no_opponent_header"), Lang.Say("no_opponent_body"), opt);
-      // Waits only until a choice is made; neither RETRY nor CANCEL is acted on here.
+      // RETRY waits for the opponent again, with the waiting dialog and a new time limit; CANCEL
+      // only closes the dialog.
       while (opt.choice == 0){
         yield return null;
+      }
+      if (opt.choice == 1){
+        Static.modal.ShowBlockchainProcess(Lang.Say("waiting_for_opponent"));
+        Static.routines.StartCoroutine(WaitForOpponentTimeout());
       }
     }
 
