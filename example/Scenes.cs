@@ -9,7 +9,6 @@ using UnityEngine.UI;
 
 public static class Scenes
 {
-    public static Main main;
     public static Modal modal;
     public static MainMenuController mainMenu;
     public static SubMenu mainSub, loginSub, registerSub, cryptoSub;
@@ -18,7 +17,7 @@ public static class Scenes
     public static CryptoRegistrationController crypto;
     public static ResetController reset;
     public static GameMenuController gameMenu;
-    public static Menu gameModeMenu, activeMatchesMenu, matchDetailsMenu, matchSelectMenu;
+    public static Menu gameModeMenu, activeMatchesMenu, matchSelectMenu;
     public static ActiveMatchController activeMatches;
 
     public static GameObject Obj(string name, Component parent = null)
@@ -69,7 +68,7 @@ public static class Scenes
             modal = BuildModal(persistant.transform);
             var debug = Obj("DebugPanel", persistant.transform);
             Wire(debug.AddComponent<DebugPanel>(), "panel", Obj("Panel", debug.transform), "textBox", Add<Text>("Text", debug.transform));
-            main = Wire(Add<Main>("Main"), "persistant", persistant, "BG", bg, "bgAnim", bgAnim, "routines", routines);
+            Wire(Add<Main>("Main"), "persistant", persistant, "BG", bg, "bgAnim", bgAnim, "routines", routines);
         });
     }
 
@@ -223,7 +222,7 @@ public static class Scenes
                 "ListingPrefab", MatchListingPrefab(), "ScrollContent", content,
                 "noMatchesMessage", Add<TextMeshProUGUI>("NoMatches", go.transform));
         });
-        matchDetailsMenu = Menu("MatchDetails", root.transform);
+        var matchDetailsMenu = Menu("MatchDetails", root.transform);
         matchSelectMenu = Menu("MatchSelect", root.transform);
         gameMenu = Wire(Add<GameMenuController>("GameMenuController", root.transform),
             "GameMode", gameModeMenu, "ActiveMatchesMenu", activeMatchesMenu, "MatchDetails", matchDetailsMenu, "MatchSelect", matchSelectMenu);

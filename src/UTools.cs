@@ -9,7 +9,6 @@ public static class UTools
 {
     public static string Clipboard
     {
-        get { return GUIUtility.systemCopyBuffer; }
         set { GUIUtility.systemCopyBuffer = value; }
     }
 

@@ -36,11 +36,6 @@ namespace BestHTTP.SocketIO
 
 	public enum SocketIOEventTypes
 	{
-		Unknown = -1,
-		Connect = 0,
-		Disconnect = 1,
-		Event = 2,
-		Ack = 3,
 		Error = 4,
 	}
 
@@ -49,16 +44,14 @@ namespace BestHTTP.SocketIO
 		public ObservableDictionary<string, string> AdditionalQueryParams { get; set; }
 	}
 
-	/// <summary>One received event (or connect, disconnect, error).</summary>
+	/// <summary>One received event (or error).</summary>
 	public class Packet
 	{
-		public string EventName { get; private set; }
 		/// <summary>The payload JSON text: the event name followed by its arguments, as socket.io sends it.</summary>
 		public string Payload { get; private set; }
 
-		internal Packet(string eventName, string payload)
+		internal Packet(string payload)
 		{
-			EventName = eventName;
 			Payload = payload;
 		}
 
@@ -72,12 +65,10 @@ namespace BestHTTP.SocketIO
 		internal readonly SynchronizationContext context;
 		readonly Dictionary<string, Socket> sockets = new Dictionary<string, Socket>();
 
-		public SocketManager(Uri uri) : this(uri, new SocketOptions()) { }
-
-		public SocketManager(Uri uri, SocketOptions options)
+		public SocketManager(Uri uri)
 		{
 			Uri = uri;
-			Options = options ?? new SocketOptions();
+			Options = new SocketOptions();
 			context = SynchronizationContext.Current;
 		}
 
@@ -97,8 +88,6 @@ namespace BestHTTP.SocketIO
 				return socket;
 			}
 		}
-
-		public Socket Socket { get { return GetSocket("/"); } }
 
 		public void Close()
 		{
@@ -121,20 +110,17 @@ namespace BestHTTP.SocketIO
 	public class Socket
 	{
 		public SocketManager Manager { get; private set; }
-		public string Namespace { get; private set; }
-		public bool IsOpen { get { return client != null && client.Connected; } }
 
 		readonly SIO::SocketIOClient.SocketIO client;
 		readonly Dictionary<string, List<SocketIOCallback>> handlers = new Dictionary<string, List<SocketIOCallback>>();
 		readonly object sendLock = new object();
 		// Emits are chained after the connection, so early ones wait for it and all go out in order.
-		TaskCompletionSource<bool> connected = new TaskCompletionSource<bool>();
+		readonly TaskCompletionSource<bool> connected = new TaskCompletionSource<bool>();
 		Task sendChain;
 
 		internal Socket(SocketManager manager, string nsp)
 		{
 			Manager = manager;
-			Namespace = nsp;
 			sendChain = connected.Task;
 			var uri = manager.Uri;
 			var query = new NameValueCollection();
@@ -157,18 +143,6 @@ namespace BestHTTP.SocketIO
 			client.OnConnected += (s, e) =>
 			{
 				lock (sendLock) connected.TrySetResult(true);
-				Fire("connect", "[\"connect\"]", new object[0]);
-			};
-			client.OnDisconnected += (s, reason) =>
-			{
-				lock (sendLock)
-					if (connected.Task.IsCompleted)
-					{
-						// Later emits wait for the reconnection.
-						connected = new TaskCompletionSource<bool>();
-						sendChain = connected.Task;
-					}
-				Fire("disconnect", JsonConvert.SerializeObject(new object[] { "disconnect", reason }), new object[] { reason });
 			};
 			client.OnError += (s, error) => FireError(error);
 		}
@@ -206,17 +180,10 @@ namespace BestHTTP.SocketIO
 			return On(TypeName(type), callback);
 		}
 
-		public void Off(string eventName)
-		{
-			lock (handlers) handlers.Remove(eventName);
-		}
-
 		static string TypeName(SocketIOEventTypes type)
 		{
 			switch (type)
 			{
-				case SocketIOEventTypes.Connect: return "connect";
-				case SocketIOEventTypes.Disconnect: return "disconnect";
 				case SocketIOEventTypes.Error: return "error";
 				default: return type.ToString();
 			}
@@ -272,7 +239,7 @@ namespace BestHTTP.SocketIO
 				if (!handlers.TryGetValue(eventName, out found)) return;
 				list = found.ToArray();
 			}
-			var packet = new Packet(eventName, payload);
+			var packet = new Packet(payload);
 			Manager.Dispatch(() =>
 			{
 				foreach (var cb in list)

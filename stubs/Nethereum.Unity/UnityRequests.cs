@@ -4,7 +4,6 @@
 // with Task.Run, off the main-thread context) ends, then sets Result or Exception; it never throws.
 using System;
 using System.Collections;
-using System.Numerics;
 using System.Threading.Tasks;
 using Nethereum.Contracts;
 using Nethereum.Hex.HexTypes;
@@ -48,37 +47,15 @@ namespace Nethereum.JsonRpc.UnityClient
 		}
 	}
 
-	/// <summary>
-	/// A mined transaction's receipt as the Unity package gave it: Logs is a JArray. Raw holds the
-	/// whole receipt JSON.
-	/// </summary>
+	/// <summary>A mined transaction's receipt as the Unity package gave it: Logs is a JArray.</summary>
 	public class UnityTransactionReceipt
 	{
-		public JObject Raw { get; private set; }
-		public string TransactionHash { get { return (string)Raw["transactionHash"]; } }
-		public string BlockHash { get { return (string)Raw["blockHash"]; } }
-		public HexBigInteger BlockNumber { get { return Hex("blockNumber"); } }
-		public string From { get { return (string)Raw["from"]; } }
-		public string To { get { return (string)Raw["to"]; } }
-		public string ContractAddress { get { return (string)Raw["contractAddress"]; } }
-		public HexBigInteger GasUsed { get { return Hex("gasUsed"); } }
-		/// <summary>1 for success, 0 for a reverted transaction.</summary>
-		public HexBigInteger Status { get { return Hex("status"); } }
 		public JArray Logs { get; private set; }
 
 		public UnityTransactionReceipt(JObject raw)
 		{
-			Raw = raw;
 			Logs = raw["logs"] as JArray ?? new JArray();
 		}
-
-		HexBigInteger Hex(string name)
-		{
-			var s = (string)Raw[name];
-			return s == null ? null : new HexBigInteger(s);
-		}
-
-		public override string ToString() { return Raw.ToString(); }
 	}
 
 	/// <summary>Result is null while the transaction has no receipt yet.</summary>
@@ -104,20 +81,17 @@ namespace Nethereum.JsonRpc.UnityClient
 	public class TransactionSignedUnityRequest : UnityRequest<string>
 	{
 		readonly string url, privateKey;
-		readonly BigInteger? chainId;
 
-		public TransactionSignedUnityRequest(string url, string privateKey, BigInteger? chainId = null)
+		public TransactionSignedUnityRequest(string url, string privateKey)
 		{
 			this.url = url;
 			this.privateKey = privateKey;
-			this.chainId = chainId;
 		}
 
 		async Task<Web3.Web3> SigningWeb3()
 		{
-			var id = chainId;
-			if (id == null) id = (await new Web3.Web3(url).Eth.ChainId.SendRequestAsync()).Value;
-			return new Web3.Web3(new Account(privateKey, id.Value), url);
+			var id = (await new Web3.Web3(url).Eth.ChainId.SendRequestAsync()).Value;
+			return new Web3.Web3(new Account(privateKey, id), url);
 		}
 
 		public IEnumerator SignAndSendTransaction(TransactionInput transactionInput)
@@ -167,11 +141,6 @@ namespace Nethereum.Unity.Contracts
 				return new Web3.Web3(url).Eth.GetContractQueryHandler<TFunction>()
 					.QueryDeserializingToObjectAsync<TOutput>(function, contractAddress, block ?? BlockParameter.CreateLatest());
 			});
-		}
-
-		public IEnumerator Query(string contractAddress, BlockParameter block = null)
-		{
-			return Query(new TFunction(), contractAddress, block);
 		}
 	}
 }

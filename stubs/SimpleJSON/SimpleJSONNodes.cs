@@ -19,18 +19,14 @@ namespace SimpleJSON
 		public bool IsNumber { get { return Tag == JSONNodeType.Number; } }
 		public bool IsBoolean { get { return Tag == JSONNodeType.Boolean; } }
 
-		/// <summary>A missing index or key gives a null node (never an exception); setting is ignored except on arrays and objects.</summary>
-		public virtual JSONNode this[int index] { get { return JSONNull.Missing; } set { } }
+		/// <summary>A missing index or key gives a null node (never an exception); setting a key is ignored except on objects.</summary>
+		public virtual JSONNode this[int index] { get { return JSONNull.Missing; } }
 		public virtual JSONNode this[string key] { get { return JSONNull.Missing; } set { } }
-		public virtual string Value { get { return ""; } set { } }
+		public virtual string Value { get { return ""; } }
 		public virtual int Count { get { return 0; } }
 		public virtual IEnumerable<JSONNode> Children { get { yield break; } }
-		public virtual IEnumerable<string> Keys { get { yield break; } }
-		public virtual void Add(JSONNode item) { }
-		public virtual void Add(string key, JSONNode item) { }
 
 		public JSONArray AsArray { get { return this as JSONArray ?? new JSONArray(); } }
-		public JSONObject AsObject { get { return this as JSONObject ?? new JSONObject(); } }
 
 		public virtual double AsDouble
 		{
@@ -40,9 +36,6 @@ namespace SimpleJSON
 				return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0.0;
 			}
 		}
-		public int AsInt { get { return (int)AsDouble; } }
-		public long AsLong { get { return (long)AsDouble; } }
-		public float AsFloat { get { return (float)AsDouble; } }
 		public virtual bool AsBool
 		{
 			get
@@ -52,25 +45,13 @@ namespace SimpleJSON
 			}
 		}
 
-		internal abstract void Write(StringBuilder sb, JSONTextMode mode, int indent, int level);
+		internal abstract void Write(StringBuilder sb);
 
 		public override string ToString()
 		{
 			var sb = new StringBuilder();
-			Write(sb, JSONTextMode.Compact, 0, 0);
+			Write(sb);
 			return sb.ToString();
-		}
-
-		public string ToString(int indent)
-		{
-			var sb = new StringBuilder();
-			Write(sb, JSONTextMode.Indent, indent, 0);
-			return sb.ToString();
-		}
-
-		internal static void NewLine(StringBuilder sb, JSONTextMode mode, int indent, int level)
-		{
-			if (mode == JSONTextMode.Indent) sb.Append('\n').Append(' ', indent * level);
 		}
 
 		internal static string Escape(string s)
@@ -96,18 +77,10 @@ namespace SimpleJSON
 			return sb.ToString();
 		}
 
-		// Conversions to and from plain values.
-		public static implicit operator JSONNode(string s) { return s == null ? (JSONNode)new JSONNull() : new JSONString(s); }
+		// Conversions to plain values.
 		public static implicit operator string(JSONNode n) { return n == null || n.IsNull ? null : n.Value; }
-		public static implicit operator JSONNode(double d) { return new JSONNumber(d); }
-		public static implicit operator double(JSONNode n) { return n == null ? 0.0 : n.AsDouble; }
-		public static implicit operator JSONNode(float f) { return new JSONNumber(f); }
-		public static implicit operator float(JSONNode n) { return n == null ? 0f : n.AsFloat; }
-		public static implicit operator JSONNode(int i) { return new JSONNumber(i); }
-		public static implicit operator int(JSONNode n) { return n == null ? 0 : n.AsInt; }
-		public static implicit operator JSONNode(long l) { return new JSONNumber(l); }
-		public static implicit operator long(JSONNode n) { return n == null ? 0L : n.AsLong; }
-		public static implicit operator JSONNode(bool b) { return new JSONBool(b); }
+		public static implicit operator float(JSONNode n) { return n == null ? 0f : (float)n.AsDouble; }
+		public static implicit operator int(JSONNode n) { return n == null ? 0 : (int)n.AsDouble; }
 		public static implicit operator bool(JSONNode n) { return n != null && n.AsBool; }
 
 		/// <summary>Compares with null, a string, a number, a bool or another node by value.</summary>
@@ -143,32 +116,24 @@ namespace SimpleJSON
 		public override JSONNodeType Tag { get { return JSONNodeType.Array; } }
 		public override int Count { get { return items.Count; } }
 		/// <summary>The JSON text, so `"text" + node` (which goes through the string conversion) shows it.</summary>
-		public override string Value { get { return ToString(); } set { } }
+		public override string Value { get { return ToString(); } }
 		public override IEnumerable<JSONNode> Children { get { return items.ToArray(); } }
 
 		public override JSONNode this[int index]
 		{
 			get { return index >= 0 && index < items.Count ? items[index] : JSONNull.Missing; }
-			set
-			{
-				if (index >= 0 && index < items.Count) items[index] = value ?? new JSONNull();
-				else items.Add(value ?? new JSONNull());
-			}
 		}
 
-		public override void Add(JSONNode item) { items.Add(item ?? new JSONNull()); }
-		public override void Add(string key, JSONNode item) { Add(item); }
+		public void Add(JSONNode item) { items.Add(item ?? new JSONNull()); }
 
-		internal override void Write(StringBuilder sb, JSONTextMode mode, int indent, int level)
+		internal override void Write(StringBuilder sb)
 		{
 			sb.Append('[');
 			for (int i = 0; i < items.Count; i++)
 			{
 				if (i > 0) sb.Append(',');
-				NewLine(sb, mode, indent, level + 1);
-				items[i].Write(sb, mode, indent, level + 1);
+				items[i].Write(sb);
 			}
-			if (items.Count > 0) NewLine(sb, mode, indent, level);
 			sb.Append(']');
 		}
 	}
@@ -180,10 +145,8 @@ namespace SimpleJSON
 		readonly Dictionary<string, JSONNode> fields = new Dictionary<string, JSONNode>();
 		public override JSONNodeType Tag { get { return JSONNodeType.Object; } }
 		public override int Count { get { return order.Count; } }
-		public override string Value { get { return ToString(); } set { } }
+		public override string Value { get { return ToString(); } }
 		public override IEnumerable<JSONNode> Children { get { return order.Select(k => fields[k]).ToArray(); } }
-		public override IEnumerable<string> Keys { get { return order.ToArray(); } }
-		public bool HasKey(string key) { return key != null && fields.ContainsKey(key); }
 
 		public override JSONNode this[string key]
 		{
@@ -199,23 +162,17 @@ namespace SimpleJSON
 		public override JSONNode this[int index]
 		{
 			get { return index >= 0 && index < order.Count ? fields[order[index]] : JSONNull.Missing; }
-			set { if (index >= 0 && index < order.Count) fields[order[index]] = value ?? new JSONNull(); }
 		}
 
-		public override void Add(string key, JSONNode item) { this[key ?? Guid.NewGuid().ToString()] = item; }
-		public override void Add(JSONNode item) { Add(null, item); }
-
-		internal override void Write(StringBuilder sb, JSONTextMode mode, int indent, int level)
+		internal override void Write(StringBuilder sb)
 		{
 			sb.Append('{');
 			for (int i = 0; i < order.Count; i++)
 			{
 				if (i > 0) sb.Append(',');
-				NewLine(sb, mode, indent, level + 1);
-				sb.Append('"').Append(Escape(order[i])).Append(mode == JSONTextMode.Indent ? "\": " : "\":");
-				fields[order[i]].Write(sb, mode, indent, level + 1);
+				sb.Append('"').Append(Escape(order[i])).Append("\":");
+				fields[order[i]].Write(sb);
 			}
-			if (order.Count > 0) NewLine(sb, mode, indent, level);
 			sb.Append('}');
 		}
 	}
@@ -225,8 +182,8 @@ namespace SimpleJSON
 		string data;
 		public JSONString(string value) { data = value ?? ""; }
 		public override JSONNodeType Tag { get { return JSONNodeType.String; } }
-		public override string Value { get { return data; } set { data = value ?? ""; } }
-		internal override void Write(StringBuilder sb, JSONTextMode mode, int indent, int level)
+		public override string Value { get { return data; } }
+		internal override void Write(StringBuilder sb)
 		{
 			sb.Append('"').Append(Escape(data)).Append('"');
 		}
@@ -242,9 +199,8 @@ namespace SimpleJSON
 		public override string Value
 		{
 			get { return data.ToString("R", CultureInfo.InvariantCulture); }
-			set { double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out data); }
 		}
-		internal override void Write(StringBuilder sb, JSONTextMode mode, int indent, int level) { sb.Append(Value); }
+		internal override void Write(StringBuilder sb) { sb.Append(Value); }
 	}
 
 	public class JSONBool : JSONNode
@@ -254,8 +210,8 @@ namespace SimpleJSON
 		public override JSONNodeType Tag { get { return JSONNodeType.Boolean; } }
 		public override bool AsBool { get { return data; } }
 		public override double AsDouble { get { return data ? 1 : 0; } }
-		public override string Value { get { return data ? "true" : "false"; } set { bool.TryParse(value, out data); } }
-		internal override void Write(StringBuilder sb, JSONTextMode mode, int indent, int level) { sb.Append(Value); }
+		public override string Value { get { return data ? "true" : "false"; } }
+		internal override void Write(StringBuilder sb) { sb.Append(Value); }
 	}
 
 	public class JSONNull : JSONNode
@@ -264,7 +220,7 @@ namespace SimpleJSON
 		internal static readonly JSONNull Missing = new JSONNull();
 		public override JSONNodeType Tag { get { return JSONNodeType.NullValue; } }
 		public override bool AsBool { get { return false; } }
-		internal override void Write(StringBuilder sb, JSONTextMode mode, int indent, int level) { sb.Append("null"); }
+		internal override void Write(StringBuilder sb) { sb.Append("null"); }
 	}
 
 	public static class JSON

@@ -14,14 +14,12 @@ namespace UnityEngine
         internal bool started;
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) Engine.Stop(routine); }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in Engine.coroutines.ToArray()) if (c.owner == this && c.root == routine) Engine.Stop(c); }
         public void StopAllCoroutines() { foreach (var c in Engine.coroutines.ToArray()) if (c.owner == this) Engine.Stop(c); }
         public static void print(object message) => Debug.Log(message);
     }
 
-    public class YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForSeconds { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+    public sealed class WaitForEndOfFrame { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -46,30 +44,17 @@ namespace UnityEngine
         }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         volatile bool done;
-        Action<AsyncOperation> onCompleted;
         public bool isDone => done;
-        public float progress => done ? 1f : 0f;
-        public event Action<AsyncOperation> completed
-        {
-            add { lock (this) { if (!done) { onCompleted += value; return; } } Host.MainThread.Post(_ => value(this), null); }
-            remove { lock (this) onCompleted -= value; }
-        }
-        internal void Complete()
-        {
-            Action<AsyncOperation> cb;
-            lock (this) { done = true; cb = onCompleted; onCompleted = null; }
-            if (cb != null) Host.MainThread.Post(_ => cb(this), null);
-        }
+        internal void Complete() => done = true;
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal enum Wait { NextFrame, Seconds, EndOfFrame, Routine, Async, Custom }
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool finished, running;
         internal Wait wait;
@@ -82,9 +67,6 @@ namespace UnityEngine
     {
         public static float time => (float)Engine.time;
         public static float deltaTime => Host.frameStep;
-        public static float fixedDeltaTime { get => Host.frameStep; set { } }
-        public static float unscaledTime => (float)Engine.time;
-        public static int frameCount => Engine.frameCount;
     }
 
     sealed class MainThreadContext : SynchronizationContext
@@ -208,7 +190,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = mb, root = routine };
+            var c = new Coroutine { owner = mb };
             c.stack.Push(routine);
             coroutines.Add(c);
             Step(c);

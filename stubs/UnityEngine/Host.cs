@@ -103,11 +103,7 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded => name != "";
-        public override string ToString() => name;
     }
-
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {
@@ -123,6 +119,5 @@ namespace UnityEngine.SceneManagement
             }
             Engine.pendingScene = scene.Key;
         }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(sceneName);
     }
 }

@@ -17,45 +17,31 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public abstract class DownloadHandler : IDisposable
+    public abstract class DownloadHandler
     {
         volatile byte[] bytes;
-        public byte[] data => bytes;
         public string text => bytes == null ? null : Encoding.UTF8.GetString(bytes);
-        public bool isDone { get; internal set; }
-        internal void Receive(byte[] b) { bytes = b; isDone = true; }
-        public void Dispose() { }
+        internal void Receive(byte[] b) => bytes = b;
     }
     public sealed class DownloadHandlerBuffer : DownloadHandler { }
 
-    public sealed class UnityWebRequestAsyncOperation : AsyncOperation
+    public class UnityWebRequest
     {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
-
-    public class UnityWebRequest : IDisposable
-    {
-        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbDELETE = "DELETE", kHttpVerbPUT = "PUT";
+        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbDELETE = "DELETE";
         static readonly HttpClient client = new HttpClient();
 
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
         byte[] body;
         string contentType;
-        volatile bool done;
-        UnityWebRequestAsyncOperation operation;
+        AsyncOperation operation;
 
         public string url { get; set; }
         public string method { get; set; }
         public DownloadHandler downloadHandler { get; set; }
-        public int timeout { get; set; }
         public long responseCode { get; private set; }
-        public string error { get; private set; }
-        public bool isDone => done;
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
 
-        public UnityWebRequest() { }
-        public UnityWebRequest(string url) { this.url = url; method = kHttpVerbGET; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET) { downloadHandler = new DownloadHandlerBuffer() };
@@ -80,10 +66,10 @@ namespace UnityEngine.Networking
         }
 
         /// Runs the request on the thread pool; the operation is done when the reply (or the failure) is in.
-        public UnityWebRequestAsyncOperation SendWebRequest()
+        public AsyncOperation SendWebRequest()
         {
             if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its state cannot be altered");
-            operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            operation = new AsyncOperation();
             var msg = new HttpRequestMessage(new HttpMethod(method ?? kHttpVerbGET), url);
             if (body != null)
             {
@@ -101,31 +87,24 @@ namespace UnityEngine.Networking
             {
                 try
                 {
-                    using (var cts = new System.Threading.CancellationTokenSource())
+                    using (var response = await client.SendAsync(msg).ConfigureAwait(false))
                     {
-                        if (timeout > 0) cts.CancelAfter(TimeSpan.FromSeconds(timeout));
-                        using (var response = await client.SendAsync(msg, cts.Token).ConfigureAwait(false))
-                        {
-                            var bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                            responseCode = (long)response.StatusCode;
-                            if (responseCode >= 400) { isHttpError = true; error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase; }
-                            handler?.Receive(bytes);
-                        }
+                        var bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                        responseCode = (long)response.StatusCode;
+                        if (responseCode >= 400) isHttpError = true;
+                        handler?.Receive(bytes);
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     isNetworkError = true;
-                    error = e is TaskCanceledException ? "Request timeout" : (e.InnerException ?? e).Message;
                 }
                 finally
                 {
-                    done = true;
                     operation.Complete();
                 }
             });
             return operation;
         }
-        public void Dispose() { }
     }
 }

@@ -71,23 +71,22 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static readonly object gate = new object();
-        static Dictionary<string, object> values;
+        static Dictionary<string, string> values;
         static string loadedFrom;
         static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.txt");
 
-        static Dictionary<string, object> Values()
+        static Dictionary<string, string> Values()
         {
             var path = FilePath;
             if (values != null && loadedFrom == path) return values;
-            values = new Dictionary<string, object>();
+            values = new Dictionary<string, string>();
             loadedFrom = path;
             if (File.Exists(path))
                 foreach (var line in File.ReadAllLines(path, Encoding.UTF8))
                 {
                     var p = line.Split('\t');
                     if (p.Length != 3) continue;
-                    var key = Unescape(p[1]); var v = Unescape(p[2]);
-                    values[key] = p[0] == "i" ? int.Parse(v) : p[0] == "f" ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : (object)v;
+                    values[Unescape(p[1])] = Unescape(p[2]);
                 }
             return values;
         }
@@ -103,28 +102,16 @@ namespace UnityEngine
             }
             return sb.ToString();
         }
-        static void Put(string key, object value) { lock (gate) { Values()[key] = value; Write(); } }
-        static T Get<T>(string key, T def) { lock (gate) return Values().TryGetValue(key, out var v) && v is T t ? t : def; }
         static void Write()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            var lines = values.Select(kv => (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Escape(kv.Key) + "\t" +
-                Escape(kv.Value is float f ? f.ToString("R", System.Globalization.CultureInfo.InvariantCulture) : kv.Value.ToString()));
+            var lines = values.Select(kv => "s\t" + Escape(kv.Key) + "\t" + Escape(kv.Value));
             File.WriteAllLines(FilePath, lines, new UTF8Encoding(false));
         }
 
-        public static string GetString(string key) => GetString(key, "");
-        public static string GetString(string key, string defaultValue) => Get(key, defaultValue);
-        public static void SetString(string key, string value) => Put(key, value ?? "");
-        public static int GetInt(string key) => GetInt(key, 0);
-        public static int GetInt(string key, int defaultValue) => Get(key, defaultValue);
-        public static void SetInt(string key, int value) => Put(key, value);
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => Get(key, defaultValue);
-        public static void SetFloat(string key, float value) => Put(key, value);
+        public static string GetString(string key) { lock (gate) return Values().TryGetValue(key, out var v) ? v : ""; }
+        public static void SetString(string key, string value) { lock (gate) { Values()[key] = value ?? ""; Write(); } }
         public static bool HasKey(string key) { lock (gate) return Values().ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (gate) { if (Values().Remove(key)) Write(); } }
-        public static void DeleteAll() { lock (gate) { Values().Clear(); Write(); } }
         public static void Save() { lock (gate) { Values(); Write(); } }
     }
 
@@ -211,13 +198,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Assertions
 {
-    public class AssertionException : Exception { public AssertionException(string message) : base(message) { } }
-
-    public static class Assert
-    {
-        static void Fail(string message) { Debug.LogError(new AssertionException(message).Message); }
-        public static void IsTrue(bool condition, string message = null) { if (!condition) Fail(message ?? "Value was False"); }
-        public static void IsNotNull(object value, string message = null) { if (value == null || value is Object o && o == null) Fail(message ?? "Value was Null"); }
-        public static void AreEqual<T>(T expected, T actual, string message = null) { if (!EqualityComparer<T>.Default.Equals(expected, actual)) Fail(message ?? ("Values are not equal. Expected: " + expected + " == " + actual)); }
-    }
+    /// CardFunctions imports this namespace and calls nothing in it.
+    public static class Assert { }
 }

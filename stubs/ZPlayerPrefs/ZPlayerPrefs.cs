@@ -1,7 +1,7 @@
 // A small replacement of the ZPlayerPrefs library for running the scripts (not that library):
-// string preferences kept encrypted in UnityEngine.PlayerPrefs. Keys are stored as a keyed hash
-// (HMAC-SHA256) of the name, values as AES-256-CBC with a random IV and an HMAC, base64 text; both
-// keys derive from the password and salt given to Initialize (PBKDF2, Rfc2898DeriveBytes).
+// string preferences kept encrypted in UnityEngine.PlayerPrefs, under their own names. Values are
+// stored as AES-256-CBC with a random IV, base64 text; the key derives from the password and salt
+// given to Initialize (PBKDF2, Rfc2898DeriveBytes).
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -9,7 +9,7 @@ using UnityEngine;
 
 public static class ZPlayerPrefs
 {
-    static byte[] aesKey, macKey;
+    static byte[] aesKey;
 
     public static void Initialize(string password, string salt)
     {
@@ -17,29 +17,13 @@ public static class ZPlayerPrefs
         byte[] saltBytes;
         using (var sha = SHA256.Create()) saltBytes = sha.ComputeHash(Encoding.UTF8.GetBytes(salt ?? ""));
         using (var kdf = new Rfc2898DeriveBytes(password ?? "", saltBytes, 10000))
-        {
             aesKey = kdf.GetBytes(32);
-            macKey = kdf.GetBytes(32);
-        }
     }
 
     static void Require()
     {
         if (aesKey == null) throw new InvalidOperationException("ZPlayerPrefs.Initialize must be called first");
     }
-
-    static byte[] Mac(byte[] data)
-    {
-        using (var h = new HMACSHA256(macKey)) return h.ComputeHash(data);
-    }
-
-    static string StoredKey(string key)
-    {
-        Require();
-        return Convert.ToBase64String(Mac(Encoding.UTF8.GetBytes("key:" + key)));
-    }
-
-    public static bool HasKey(string key) { return PlayerPrefs.HasKey(StoredKey(key)); }
 
     public static void SetString(string key, string value)
     {
@@ -54,30 +38,19 @@ public static class ZPlayerPrefs
             byte[] body = new byte[16 + cipher.Length];
             Buffer.BlockCopy(aes.IV, 0, body, 0, 16);
             Buffer.BlockCopy(cipher, 0, body, 16, cipher.Length);
-            byte[] mac = Mac(body);
-            byte[] all = new byte[body.Length + mac.Length];
-            Buffer.BlockCopy(body, 0, all, 0, body.Length);
-            Buffer.BlockCopy(mac, 0, all, body.Length, mac.Length);
-            PlayerPrefs.SetString(StoredKey(key), Convert.ToBase64String(all));
+            PlayerPrefs.SetString(key, Convert.ToBase64String(body));
         }
     }
 
-    /// <summary>The stored value, or defaultValue ("") when absent or unreadable (wrong password, altered).</summary>
+    /// <summary>The stored value, or defaultValue ("") when absent or unreadable.</summary>
     public static string GetString(string key, string defaultValue = "")
     {
-        string stored = StoredKey(key);
-        if (!PlayerPrefs.HasKey(stored)) return defaultValue;
+        Require();
+        if (!PlayerPrefs.HasKey(key)) return defaultValue;
         try
         {
-            byte[] all = Convert.FromBase64String(PlayerPrefs.GetString(stored));
-            if (all.Length < 16 + 16 + 32) return defaultValue;
-            int bodyLength = all.Length - 32;
-            byte[] body = new byte[bodyLength];
-            Buffer.BlockCopy(all, 0, body, 0, bodyLength);
-            byte[] mac = Mac(body);
-            int diff = 0;
-            for (int i = 0; i < 32; i++) diff |= mac[i] ^ all[bodyLength + i];
-            if (diff != 0) return defaultValue;
+            byte[] body = Convert.FromBase64String(PlayerPrefs.GetString(key));
+            if (body.Length < 16 + 16) return defaultValue;
             using (var aes = Aes.Create())
             {
                 aes.Key = aesKey;

@@ -9,8 +9,8 @@ namespace Roshambo.Blockchain
     /// </summary>
     public class ContractService
     {
-        public static string cardContractAddress = "0x5c4B2e5F3a1D6f0e9A7b8C2d1E4F6a3B9c0D7e21";
-        public static string marketContractAddress = "0x8F1e2D3c4B5a69788796A5b4C3d2E1f0a9B8c7D6";
+        public static string cardContractAddress = "0x5c4b2e5f3a1d6f0e9a7b8c2d1e4f6a3b9c0d7e21";
+        public static string marketContractAddress = "0x8f1e2d3c4b5a69788796a5b4c3d2e1f0a9b8c7d6";
         public static string starContractAddress = "0x0A27A7370D14281152f7393Ed6bE963C2019F5fe";
         /// <summary>
         /// The game's account that receives the stars paid for a match.
@@ -28,9 +28,9 @@ namespace Roshambo.Blockchain
                 To = starReceiverAddress,
                 TokenAmount = amount.Value,
                 FromAddress = from,
-                Gas = gas?.Value,
+                Gas = gas.Value,
                 GasPrice = gasPrice?.Value,
-                AmountToSend = value == null ? 0 : value.Value,
+                AmountToSend = value.Value,
             };
             return transfer.CreateTransactionInput(starContractAddress);
         }

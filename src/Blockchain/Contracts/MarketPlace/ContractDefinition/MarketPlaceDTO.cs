@@ -12,11 +12,7 @@ namespace Blockchain.Contracts.MarketPlace.ContractDefinition
 {
 
 
-    public partial class MarketPlaceDeployment : MarketPlaceDeploymentBase
-    {
-        public MarketPlaceDeployment() : base(BYTECODE) { }
-        public MarketPlaceDeployment(string byteCode) : base(byteCode) { }
-    }
+    public partial class MarketPlaceDeployment : MarketPlaceDeploymentBase { }
 
     public class MarketPlaceDeploymentBase : ContractDeploymentMessage
     {
@@ -25,7 +21,6 @@ namespace Blockchain.Contracts.MarketPlace.ContractDefinition
         /// </summary>
         public static string BYTECODE = "";
         public MarketPlaceDeploymentBase() : base(BYTECODE) { }
-        public MarketPlaceDeploymentBase(string byteCode) : base(byteCode) { }
     }
 
     public partial class Available_token_countFunction : Available_token_countFunctionBase { }
