@@ -118,7 +118,7 @@ public class GameplayTests : GameTest
         Host.Frame();
     }
 
-    void Move(Opponent bob, int card, int pos) =>
+    void Move(Opponent bob, object card, int pos) =>
         bob.Emit("move", D("gameid", id, "card_number", card, "card_position", pos));
 
     void Play(Card c)
@@ -287,6 +287,30 @@ public class GameplayTests : GameTest
         Assert.Equal("1", m["winner"]);
         gm.GoHome();
         Assert.True(Host.RunUntil(() => Host.ActiveScene == "GameMenu" && Logged("Leave game")));
+    }
+
+    int RoundsBegun() { lock (Logs) return Logs.Count(l => l.Contains(" , End ")); }
+
+    [Fact]
+    public void RoundsWithANoMoveEndForThePlayerAndTheNextRoundStarts()
+    {
+        var bob = new Opponent("bob");
+        Make(bob);
+        Join();
+        // Only the opponent makes no move: the player's card wins the round.
+        int begun = RoundsBegun();
+        Play(pGrid.CardList[2]); // SCISSORS: the other tests spend alice's ROCK and PAPER cards
+        Assert.True(Host.RunUntil(() => bob.Got("move_response")));
+        Move(bob, "NONE", -1);
+        Assert.True(Host.RunUntil(() => msg.text == "YOU WIN"));
+        Assert.True(Host.RunUntil(() => RoundsBegun() > begun && !gm.player.hasPlaced && round.text == "ROUND 2"));
+        Assert.Equal(1, Count(bob, "round_results"));
+        // Both make no move: a draw, then the third round.
+        begun = RoundsBegun();
+        gm.MakeNoMove();
+        Move(bob, "NONE", -1);
+        Assert.True(Host.RunUntil(() => msg.text == "DRAW"));
+        Assert.True(Host.RunUntil(() => RoundsBegun() > begun && round.text == "ROUND 3"));
     }
 
     MatchData Fake(string id, double secondsAgo, int p1Stars = 3, int p2Stars = 3, params object[] rounds) =>

@@ -281,6 +281,12 @@ public class ProfileMarketTests : GameTest
         var receipt = Task.Run(() => web3.Eth.Transactions.GetTransactionReceipt.SendRequestAsync(hash)).Result;
         Assert.Equal(1, (int)receipt.Status.Value);
         Assert.Single(receipt.Logs);
+        // The gas estimate is what the transaction then uses.
+        Assert.Equal(receipt.GasUsed.Value, Task.Run(() => web3.Eth.Transactions.GetTransactionByHash.SendRequestAsync(hash)).Result.Gas.Value);
+        // A write that the chain does not carry out fails.
+        var failed = Task.Run(() => service.Sell_CardRequestAndWaitForReceiptAsync(25, 10, 1)).Result;
+        Assert.Equal(0, (int)failed.Status.Value);
+        Assert.Empty(failed.Logs);
     }
 
     [Fact]

@@ -266,9 +266,8 @@ function handle(socket, ev, a, o, u) {
     }
     const resp = { username: u.username, card_position: none ? -1 : Number(o.card_position) };
     if (none) socket.emit('move_response', resp); else toPlayers(m, 'move_response', resp);
-    if (complete) {
-      for (const k of ['player1', 'player2']) if (round[k].card_type === 'NONE' && round[k].card_number === -1) toUser(m[k].username, 'round_results', m);
-    }
+    // A round of two cards ends on the clients through move_response; one with a no-move ends for both through round_results.
+    if (complete && (round.player1.card_number === -1 || round.player2.card_number === -1)) toPlayers(m, 'round_results', m);
     return;
   }
   socket.emit('unknown_event', { event: ev });
@@ -341,8 +340,10 @@ function applyTx(tx) {
     const ev = iface.encodeEventLog('CardBought', [from, tokenType, id]);
     return { ok: true, logs: [{ address: tx.to, ...ev }] };
   }
-  return { ok: true, logs: [] };
+  return { ok: false };                       // a call that the stand-in does not carry out fails
 }
+
+const gasOf = data => 21000n + BigInt(Math.max(0, ((data || '0x').length - 2) / 2)) * 16n;
 
 function sendRaw(raw) {
   const tx = ethers.Transaction.from(raw);
@@ -357,7 +358,7 @@ function sendRaw(raw) {
   const gasPrice = tx.type === 2 ? (tx.maxFeePerGas < BASE_FEE + tx.maxPriorityFeePerGas ? tx.maxFeePerGas : BASE_FEE + tx.maxPriorityFeePerGas) : (tx.gasPrice || 0n);
   const logs = r.ok ? r.logs.map((l, i) => ({ address: l.address, topics: l.topics, data: l.data, blockNumber: hex(n),
     transactionHash: hash, transactionIndex: '0x0', blockHash: bh, logIndex: hex(i), removed: false })) : [];
-  const gasUsed = 21000n + BigInt(Math.max(0, ((tx.data || '0x').length - 2) / 2)) * 16n;
+  const gasUsed = gasOf(tx.data);
   chain.receipts.set(hash, { transactionHash: hash, transactionIndex: '0x0', blockHash: bh, blockNumber: hex(n), from: tx.from,
     to: tx.to, cumulativeGasUsed: hex(gasUsed), gasUsed: hex(gasUsed), effectiveGasPrice: hex(gasPrice), contractAddress: null,
     logs, logsBloom: ZERO_BLOOM, status: r.ok ? '0x1' : '0x0', type: hex(tx.type || 0) });
@@ -403,7 +404,7 @@ function rpcMethod(method, params) {
       return { oldestBlock: hex(Math.max(0, newest - count + 1)), baseFeePerGas: Array(count + 1).fill(hex(BASE_FEE)),
         gasUsedRatio: Array(count).fill(0.5), reward: Array(count).fill(pct.map(() => hex(GWEI))) };
     }
-    case 'eth_estimateGas': return '0x30000';
+    case 'eth_estimateGas': return hex(gasOf(params[0] && (params[0].data || params[0].input)));
     case 'eth_getTransactionCount': return hex(chain.nonces.get(String(params[0]).toLowerCase()) || 0);
     case 'eth_getBalance': return hex(balanceOf(params[0]));
     case 'eth_getCode': return '0x';

@@ -314,7 +314,7 @@ namespace Roshambo.Scripts.Gameplay
                 playerCard = playerGrid.cardsById[player.move.id];
             }
 
-            if (opponentMove != CardData.NoCard)
+            if (opponent.move != CardData.NoCard)
             {
                 opponentCard = opponentGrid.cardsById[opponent.move.id];
                 opponentCard.setCardData(opponentMove);
