@@ -30,7 +30,7 @@ const chain = {
   season: Number(chainSeed.season || 1),
   minted: JSON.parse(JSON.stringify(chainSeed.minted || {})),
   balances: new Map(Object.entries(chainSeed.balances || {}).map(([a, v]) => [a.toLowerCase(), BigInt(v)])),
-  nonces: new Map(), receipts: new Map(), txs: new Map(), block: 1, genesis: Math.floor(Date.now() / 1000),
+  nonces: new Map(), receipts: new Map(), txs: new Map(), block: 1,
 };
 const tokens = new Map();        // session token -> username
 const resetCodes = new Map();    // email -> 6-digit code
@@ -55,24 +55,6 @@ function readBody(req) {
   });
 }
 
-// Form fields: urlencoded, JSON, or simple multipart; whatever the client's Post sends.
-function parseFields(body, type) {
-  type = type || '';
-  const t = body.trim();
-  if (t.startsWith('{')) { try { return JSON.parse(t); } catch (e) { /* fall through */ } }
-  const m = /boundary=(?:"([^"]+)"|([^;]+))/.exec(type);
-  if (type.includes('multipart/form-data') && m) {
-    const out = {};
-    for (const part of body.split('--' + (m[1] || m[2]))) {
-      const nm = /name="([^"]*)"/.exec(part);
-      const i = part.indexOf('\r\n\r\n');
-      if (nm && i >= 0) out[nm[1]] = part.slice(i + 4).replace(/\r\n$/, '');
-    }
-    return out;
-  }
-  return Object.fromEntries(new URLSearchParams(body));
-}
-
 function send(res, status, body) {
   const isText = typeof body === 'string';
   res.writeHead(status, { 'Content-Type': isText ? 'text/plain; charset=utf-8' : 'application/json' });
@@ -85,7 +67,7 @@ async function onRequest(req, res) {
   const body = await readBody(req);
   if (req.method === 'POST' && (p === '/' || p === '/rpc')) return rpcHttp(body, res);
   log(`http ${req.method} ${p}`);
-  const f = req.method === 'POST' ? parseFields(body, req.headers['content-type']) : {};
+  const f = req.method === 'POST' ? Object.fromEntries(new URLSearchParams(body)) : {};   // the client posts urlencoded forms
 
   if (req.method === 'POST' && p === '/app/signin') {
     const u = byEmail(f.email);
@@ -133,8 +115,7 @@ async function onRequest(req, res) {
 const httpServer = http.createServer((req, res) => {
   onRequest(req, res).catch(e => { log('http error', e.message); if (!res.headersSent) send(res, 500, { message: 'error' }); });
 });
-// allowEIO3 lets older socket.io clients (protocol v2 / Engine.IO 3) connect too.
-const io = new Server(httpServer, { allowEIO3: true, cors: { origin: true } });
+const io = new Server(httpServer);
 const game = io.of('/game');
 const socketsOf = new Map();     // username -> Set of sockets
 
@@ -298,13 +279,6 @@ function blockNumberOf(tag) {
   if (tag === 'earliest') return 0;
   return Math.min(Number(BigInt(tag)), chain.block);
 }
-function block(n) {
-  return { number: hex(n), hash: blockHash(n), parentHash: n > 0 ? blockHash(n - 1) : ethers.ZeroHash, nonce: '0x0000000000000000',
-    sha3Uncles: ethers.ZeroHash, logsBloom: ZERO_BLOOM, transactionsRoot: ethers.ZeroHash, stateRoot: ethers.ZeroHash,
-    receiptsRoot: ethers.ZeroHash, miner: ethers.ZeroAddress, difficulty: '0x0', totalDifficulty: '0x0', extraData: '0x',
-    size: '0x200', gasLimit: hex(30000000), gasUsed: '0x0', timestamp: hex(chain.genesis + n), transactions: [], uncles: [],
-    baseFeePerGas: hex(BASE_FEE), mixHash: ethers.ZeroHash };
-}
 
 // Applies a decoded tx; returns {ok, logs:[{address, topics, data}]}.
 function applyTx(tx) {
@@ -388,15 +362,6 @@ function rpcMethod(method, params) {
   params = params || [];
   switch (method) {
     case 'eth_chainId': return hex(chain.chainId);
-    case 'net_version': return chain.chainId.toString();
-    case 'web3_clientVersion': return 'stand-in/1.0';
-    case 'eth_accounts': return [];
-    case 'eth_syncing': return false;
-    case 'eth_blockNumber': return hex(chain.block);
-    case 'eth_getBlockByNumber': return block(blockNumberOf(params[0]));
-    case 'eth_getBlockByHash': { for (let i = chain.block; i >= 0; i--) if (blockHash(i) === params[0]) return block(i); return null; }
-    case 'eth_gasPrice': return hex(2n * GWEI);
-    case 'eth_maxPriorityFeePerGas': return hex(GWEI);
     case 'eth_feeHistory': {
       const count = Math.max(1, Math.min(Number(BigInt(params[0] || 1)), 1024));
       const newest = blockNumberOf(params[1]);
@@ -407,7 +372,6 @@ function rpcMethod(method, params) {
     case 'eth_estimateGas': return hex(gasOf(params[0] && (params[0].data || params[0].input)));
     case 'eth_getTransactionCount': return hex(chain.nonces.get(String(params[0]).toLowerCase()) || 0);
     case 'eth_getBalance': return hex(balanceOf(params[0]));
-    case 'eth_getCode': return '0x';
     case 'eth_call': return ethCall(params[0]);
     case 'eth_sendRawTransaction': return sendRaw(params[0]);
     case 'eth_getTransactionReceipt': return chain.receipts.get(params[0]) || null;
