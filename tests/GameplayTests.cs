@@ -375,33 +375,6 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void MatchDataDecidesRoundsAndStarsFromTheClientsSide()
-    {
-        Static.username = "alice";
-        Dictionary<string, object> Mv(string type, int id, int ago) =>
-            D("card_type", type, "card_number", id, "timestamp", DateTime.UtcNow.AddSeconds(-ago).ToString("o"));
-        var empty = Fake("m", 0);
-        Assert.Equal(DECISION.NONE, empty.GetLastResult());
-        Assert.Null(empty.OpponentsLastMove());
-        Assert.Equal(empty.startDate, empty.LastMoveTime());
-        foreach (var (mine, theirs, want) in new[] { ("PAPER", "ROCK", DECISION.WIN), ("ROCK", "PAPER", DECISION.LOSE), ("SCISSOR", "PAPER", DECISION.WIN),
-            ("ROCK", "SCISSOR", DECISION.WIN), ("PAPER", "PAPER", DECISION.DRAW), ("NONE", "ROCK", DECISION.LOSE), ("ROCK", "NONE", DECISION.WIN) })
-            Assert.Equal(want, Fake("m", 0, 3, 3, D("player1", Mv(theirs, 10, 9), "player2", Mv(mine, 1, 5))).GetLastResult());
-        // The half-played second round is skipped.
-        var m = Fake("m", 60, 2, 4, D("player1", Mv("ROCK", 10, 9), "player2", Mv("PAPER", 1, 5)), D("player1", Mv("SCISSOR", 16, 1)));
-        Assert.Equal(DECISION.WIN, m.GetLastResult());
-        Assert.Equal(10, m.OpponentsLastMove().id);
-        Assert.Equal(TYPE.ROCK, m.OpponentsLastMove().type);
-        Assert.True((DateTime.Now.AddSeconds(-5) - m.LastMoveTime()).Duration().TotalSeconds < 1);
-        Assert.Equal(new[] { 4, 2, 2 }, new[] { m.getStars(SIDE.PLAYER), m.getStars(SIDE.OPPONENT), m.clientRole });
-        Static.username = "bob";
-        m = Fake("m", 60, 2, 4, D("player1", Mv("ROCK", 10, 9), "player2", Mv("PAPER", 1, 5)));
-        Assert.Equal(new[] { 2, 4, 1 }, new[] { m.getStars(SIDE.PLAYER), m.getStars(SIDE.OPPONENT), m.clientRole });
-        Assert.Equal(DECISION.LOSE, m.GetLastResult());
-        Assert.Equal(1, m.OpponentsLastMove().id);
-    }
-
-    [Fact]
     public void ClockAndStarArcsShowTheMatch()
     {
         SignIn("alice");

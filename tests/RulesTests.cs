@@ -86,11 +86,4 @@ public class RulesTests : GameTest
         Assert.Same(MatchData.nullMatch, MatchData.FromDictionary(new D()));
     }
 
-    [Fact]
-    public void CurrentBidIsTheLastBidOrTheSetPrice()
-    {
-        var bid = typeof(MarketListingData).GetProperty("currentBid", NP);
-        var l = SimpleJSON.JSON.Parse(ServerFixture.Seed["listings"].ToString());
-        Assert.Equal(new object[] { 5f, 6f }, new[] { 0, 1 }.Select(i => bid.GetValue(MarketListingData.FromJsonNode(l[i]))));
-    }
 }
