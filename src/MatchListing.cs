@@ -1,6 +1,5 @@
 using Roshambo.Networking;
 using System;
-using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 
@@ -34,8 +33,7 @@ public class MatchListing : MonoBehaviour
         ServerManager.EnterMatch(id);
     }
     public void QuitMatch() {
-        // Ends the match as GameplayManager.quitMatch does, so the list's next refresh drops it.
-        ServerManager.socket.Emit("End_Game", new Dictionary<string, string> {
-            { "jwt_token", Static.sessionToken }, { "publickey", Static.walletAddress }, { "username", Static.username }, { "gameid", id } });
+        // Ends the match, so the list's next refresh drops it.
+        ServerManager.EndGame(id);
     }
 }

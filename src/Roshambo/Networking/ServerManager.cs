@@ -134,10 +134,7 @@ namespace Roshambo.Networking
             StartMatch();
           }
           else{
-            Static.modal.ShowBlockchainProcess(Lang.Say("waiting_for_opponent"));
-            // Not on the modal: closing the modal, as the wait does before its dialog, stops the
-            // modal's coroutines.
-            Static.routines.StartCoroutine(WaitForOpponentTimeout());
+            WaitForOpponent();
           }
         }
         else{
@@ -295,9 +292,16 @@ namespace Roshambo.Networking
         yield return null;
       }
       if (opt.choice == 1){
-        Static.modal.ShowBlockchainProcess(Lang.Say("waiting_for_opponent"));
-        Static.routines.StartCoroutine(WaitForOpponentTimeout());
+        WaitForOpponent();
       }
+    }
+
+    static void WaitForOpponent()
+    {
+      Static.modal.ShowBlockchainProcess(Lang.Say("waiting_for_opponent"));
+      // Not on the modal: closing the modal, as the wait does before its dialog, stops the
+      // modal's coroutines.
+      Static.routines.StartCoroutine(WaitForOpponentTimeout());
     }
 
     public static void EnterMatch(string matchid)
@@ -601,14 +605,26 @@ namespace Roshambo.Networking
 
     internal static void LeaveMatch(string gameid)
     {
-      var emitdata = new Dictionary<string, string>()
+      socket.Emit("leave_match", MatchEmitData(gameid));
+    }
+
+    /// <summary>
+    /// Ends the match for both players, as GameplayManager.quitMatch does from inside it.
+    /// </summary>
+    internal static void EndGame(string gameid)
+    {
+      socket.Emit("End_Game", MatchEmitData(gameid));
+    }
+
+    static Dictionary<string, string> MatchEmitData(string gameid)
+    {
+      return new Dictionary<string, string>()
       {
         { "jwt_token", Static.sessionToken },
         { "publickey", Static.walletAddress },
         { "username", Static.username },
         { "gameid", gameid}
       };
-      socket.Emit("leave_match", emitdata);
     }
   }
 }
