@@ -105,11 +105,13 @@ public class GameMenuTests : MatchTest
     string PressPublicMatch()
     {
         gina = Waiting("gina");
+        // gina's first Public may already have matched her with a player queued by an earlier test.
+        int n = gina.Received.Count(r => r.Key == "new_match_response");
         SignIn("dave");
         Scene("Gameplay");
         Select(1);
         Scenes.gameMenu.PublicMatchPressed();
-        Assert.True(Host.RunUntil(() => gina.Got("new_match_response")));
+        Assert.True(Host.RunUntil(() => gina.Received.Count(r => r.Key == "new_match_response") > n && Text("BlockchainProcess/Message") == Lang.Say("star_transfer_message")));
         return (string)gina.Last("new_match_response")["gameid"];
     }
 
@@ -151,7 +153,6 @@ public class GameMenuTests : MatchTest
         gina.Emit("start_match", D(id));
         Assert.True(Host.RunUntil(() => gina.Got("start_match_response")));
         Assert.Equal("gina", gina.Last("start_match_response")["username"]);
-        Assert.Equal(Lang.Say("star_transfer_message"), Text("BlockchainProcess/Message"));
         Assert.NotEqual("Gameplay", Host.ActiveScene);
         BothStart(id);
     }
