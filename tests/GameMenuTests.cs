@@ -150,7 +150,10 @@ public class GameMenuTests : MatchTest
     public void PublicMatchOpponentStartsWhileTheClientPays()
     {
         var id = PressPublicMatch();
+        int n = Srv("socket start_match gina");
         gina.Emit("start_match", D(id));
+        // No frame runs until the server has taken gina's start, so the client is still paying then.
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => Srv("socket start_match gina") > n, 20000));
         Assert.True(Host.RunUntil(() => gina.Got("start_match_response")));
         Assert.Equal("gina", gina.Last("start_match_response")["username"]);
         Assert.NotEqual("Gameplay", Host.ActiveScene);

@@ -33,8 +33,6 @@ public class GameplayTests : GameTest
         return d;
     }
 
-    static int Srv(string line) { lock (ServerFixture.Output) return ServerFixture.Output.Count(l => l.StartsWith(line)); }
-
     static GameObject Back(Card c) => c.transform.Find("cardBack").gameObject;
 
     static int Stars(StarArc a) => a.transform.childCount;

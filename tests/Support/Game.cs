@@ -83,6 +83,8 @@ public abstract class GameTest
         Lang.SetLanguage(Lang.LANGUAGE.ENGLISH);
     }
 
+    protected static int Srv(string line) { lock (ServerFixture.Output) return ServerFixture.Output.Count(l => l.StartsWith(line)); }
+
     public static JObject User(string name) => (JObject)ServerFixture.Seed["users"].First(u => (string)u["username"] == name);
 
     /// <summary>Builds the first scene as the engine would, then runs frames until the main menu is up.</summary>
