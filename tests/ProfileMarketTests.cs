@@ -86,6 +86,8 @@ public class ProfileMarketTests : GameTest
         return Static.playerData.stars;
     }
 
+    int Connections() { lock (Logs) return Logs.Count(l => l.StartsWith("Connection: ")); }
+
     static decimal Balance()
     {
         decimal b = -1;
@@ -231,11 +233,13 @@ public class ProfileMarketTests : GameTest
     public void MintBuysACardForThePriceAndRefusesASecondPressWithin10s()
     {
         OpenMarket();
+        int refreshed = Connections();
         market.BuyNewPressed();
         var b0 = Balance();
+        // The mint refreshes the connection on start, and the reply's new PlayerData holds no card count.
+        Assert.True(Host.RunUntil(() => CardFunctions.minted[RSBE.TYPE.PAPER] > 0 && Text(mintC, "Balance") == "Eth: " + b0 && Connections() > refreshed));
         Stars();
         int cards = Static.playerData.cards;
-        Assert.True(Host.RunUntil(() => CardFunctions.minted[RSBE.TYPE.PAPER] > 0 && Text(mintC, "Balance") == "Eth: " + b0));
         int minted = CardFunctions.minted[RSBE.TYPE.PAPER];
         mintC.OnTokenPressed(2);
         Assert.True(Host.RunUntil(() => Logged("2 purchased from mint")));
