@@ -64,6 +64,8 @@ namespace BestHTTP.SocketIO
 		public SocketOptions Options { get; private set; }
 		internal readonly SynchronizationContext context;
 		readonly Dictionary<string, Socket> sockets = new Dictionary<string, Socket>();
+		// Set by Close: the disconnect finishes in the background, and events that still arrive are dropped.
+		volatile bool closed;
 
 		public SocketManager(Uri uri)
 		{
@@ -91,6 +93,7 @@ namespace BestHTTP.SocketIO
 
 		public void Close()
 		{
+			closed = true;
 			lock (sockets)
 			{
 				foreach (var s in sockets.Values) s.Disconnect();
@@ -98,12 +101,13 @@ namespace BestHTTP.SocketIO
 			}
 		}
 
-		/// <summary>Runs a handler call on the captured main-thread context (directly if there is none).</summary>
+		/// <summary>Runs a handler call on the captured main-thread context (directly if there is none); none once closed.</summary>
 		internal void Dispatch(Action action)
 		{
+			if (closed) return;
 			var ctx = context ?? UnityEngine.Host.MainThread;
 			if (ctx == null) action();
-			else ctx.Post(_ => action(), null);
+			else ctx.Post(_ => { if (!closed) action(); }, null);
 		}
 	}
 
