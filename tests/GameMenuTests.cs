@@ -105,13 +105,11 @@ public class GameMenuTests : MatchTest
     string PressPublicMatch()
     {
         gina = Waiting("gina");
-        // gina's first Public may already have matched her with a player queued by an earlier test.
-        int n = gina.Received.Count(r => r.Key == "new_match_response");
         SignIn("dave");
         Scene("Gameplay");
         Select(1);
         Scenes.gameMenu.PublicMatchPressed();
-        Assert.True(Host.RunUntil(() => gina.Received.Count(r => r.Key == "new_match_response") > n && Text("BlockchainProcess/Message") == Lang.Say("star_transfer_message")));
+        Assert.True(Host.RunUntil(() => gina.Got("new_match_response") && Text("BlockchainProcess/Message") == Lang.Say("star_transfer_message")));
         return (string)gina.Last("new_match_response")["gameid"];
     }
 
