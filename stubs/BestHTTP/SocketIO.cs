@@ -3,15 +3,14 @@
 // referenced with the alias SIO because src/ has a global class named SocketIOClient.
 // Connecting starts in GetSocket; Emit calls made before the connection is up are queued and sent,
 // in order, once it is. Handlers get their arguments as Dictionary<string,object>, List<object>,
-// string, double, bool or null, and run on the SynchronizationContext that was current when the
-// SocketManager was made (the engine stand-in's main thread).
+// string, double, bool or null, and run on the engine stand-in's main thread, in its frames, as
+// BestHTTP runs them in Unity's update.
 extern alias SIO;
 
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using BestHTTP.SocketIO.Events;
 using Newtonsoft.Json;
@@ -62,7 +61,6 @@ namespace BestHTTP.SocketIO
 	{
 		public Uri Uri { get; private set; }
 		public SocketOptions Options { get; private set; }
-		internal readonly SynchronizationContext context;
 		readonly Dictionary<string, Socket> sockets = new Dictionary<string, Socket>();
 		// Set by Close: the disconnect finishes in the background, and events that still arrive are dropped.
 		volatile bool closed;
@@ -71,7 +69,6 @@ namespace BestHTTP.SocketIO
 		{
 			Uri = uri;
 			Options = new SocketOptions();
-			context = SynchronizationContext.Current;
 		}
 
 		/// <summary>The socket of a namespace ("/game"); the first call for a namespace starts connecting.</summary>
@@ -101,13 +98,10 @@ namespace BestHTTP.SocketIO
 			}
 		}
 
-		/// <summary>Runs a handler call on the captured main-thread context (directly if there is none); none once closed.</summary>
+		/// <summary>Runs a handler call on the engine's main thread; none once closed.</summary>
 		internal void Dispatch(Action action)
 		{
-			if (closed) return;
-			var ctx = context ?? UnityEngine.Host.MainThread;
-			if (ctx == null) action();
-			else ctx.Post(_ => { if (!closed) action(); }, null);
+			if (!closed) UnityEngine.Host.MainThread.Post(_ => { if (!closed) action(); }, null);
 		}
 	}
 
