@@ -144,6 +144,7 @@ public class GameMessage : MonoBehaviour
     private void displayMessage(string msg) {
         textbox.text = msg;
         anim.SetTrigger("FadeIn");
+        StopAllCoroutines();
         StartCoroutine(showAndFadeRoutine());
     }
 
@@ -766,7 +767,8 @@ public class CardSelectController : MonoBehaviour
 
         matchSelector.AddOptions(options);
         // currentIndex is static, so the previous choice is kept across scene loads. If there are
-        // now fewer matches, that index can point past the rebuilt options.
+        // now fewer matches and it points past the rebuilt options, the next match is chosen.
+        if (!matchMap.ContainsKey(currentIndex)) currentIndex = 0;
         matchSelector.value = currentIndex;
     }
 
@@ -838,7 +840,7 @@ public class CardSelectController : MonoBehaviour
             Static.routines.StartCoroutine(GameMenuController.LoadWithNewMatchMenu());
         }
         else { //attempt to enter the current match
-            // matchMap is looked up with the remembered index, so that index must still exist in
+            // matchMap is looked up with the remembered index, which LoadMatchOptions keeps within
             // the current map.
             ServerManager.EnterMatch(matchMap[currentIndex]);
         }

@@ -19,6 +19,7 @@ public class BlockchainProcess : MonoBehaviour
         active = true;
         blocks.fillAmount = 0;
         message.text = messageText;
+        if (process != null) StopCoroutine(process);
         process = StartCoroutine(runProcess());
     }
 

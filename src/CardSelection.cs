@@ -19,13 +19,13 @@ public class CardSelection {
     }
 
     /// <summary>
-    /// Position is written to the card even when the slot is taken and false is returned.
+    /// A taken slot leaves the card as it is and returns false.
     /// </summary>
     public bool addCard(CardData card, int position) {
-        card.position = position;
         if (cards[position] != null) {
             return false;
         }
+        card.position = position;
         cards[position] = card;
         card.Select(position);
         Count++;

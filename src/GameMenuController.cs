@@ -79,7 +79,7 @@ public class GameMenuController : MonoBehaviour
         // arrived in the callback.
         StartCoroutine(ServerManager.GetMatchData(Static.nextMatch.id, (MatchData nextMatch) => {
             Static.currentMatch = nextMatch;
-            nextMatch = null;
+            this.nextMatch = null;
             SceneManager.LoadScene("Gameplay");
         }));
     }

@@ -36,6 +36,7 @@ public class MatchData
 		this.rounds = rounds;
 		this.endgame = RSBE.MATCH_ENDGAME.ROUNDS;
 		this.rules = new List<RSBE.MATCH_RULE>();
+		this.RoundList = new List<object>();
 		this.status = RSBE.MATCH_STATUS.WAITING;
 	}
 
@@ -82,7 +83,7 @@ public class MatchData
 		// start_date must be present as a key; a null value gives DateTime.MinValue.
 		var dateString = data["start_date"];
 		if (dateString != null) {
-			match.startDate = DateTime.Parse(dateString as string);
+			match.startDate = DateTime.Parse(dateString as string, null, System.Globalization.DateTimeStyles.AdjustToUniversal);
 		}
 		else {
 			match.startDate = DateTime.MinValue;

@@ -17,7 +17,7 @@ public class MoveData {
     /// timestamp throws FormatException. An unknown card_type becomes TYPE.NONE.
     /// </summary>
     public static MoveData FromDictionary(Dictionary<string, object> data) {
-        return new MoveData(RSBE.StringToType(data["card_type"] as string), Convert.ToInt32(data["card_number"]), DateTime.Parse(data["timestamp"] as string));
+        return new MoveData(RSBE.StringToType(data["card_type"] as string), Convert.ToInt32(data["card_number"]), DateTime.Parse(data["timestamp"] as string, null, System.Globalization.DateTimeStyles.AdjustToUniversal));
     }
 
     public override string ToString()

@@ -172,8 +172,8 @@ public class RegisterMenu : MonoBehaviour
         else if (req.responseCode == 201)
         {
             Debug.Log("Response: " + response["message"]);
-            // 201 alone is not enough: the body message must match exactly, and a status of 400 in
-            // the body shows the server's own message.
+            // 201 alone is not enough: the body message must match exactly, a status of 400 in
+            // the body shows the server's own message, and any other body fails as a catchall.
             if (response["message"] == "Signup Successful") 
             {
                 ShowValidationMessage(Lang.Say("reg_new_wallet_success"));
@@ -186,6 +186,12 @@ public class RegisterMenu : MonoBehaviour
             else if (response["status"] == 400)
             {
                 ShowValidationMessage((string)response["response"]["message"]);
+                spinner.Stop();
+                registerButton.gameObject.SetActive(true);
+            }
+            else
+            {
+                ShowValidationMessage(Lang.Say("reg_failed"));
                 spinner.Stop();
                 registerButton.gameObject.SetActive(true);
             }

@@ -19,6 +19,7 @@ public class Spinner : MonoBehaviour
     {
         gameObject.SetActive(true);
         active = true;
+        StopAllCoroutines();
         StartCoroutine(spinRoutine());
     }
 

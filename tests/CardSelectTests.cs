@@ -131,7 +131,20 @@ public class CardSelectTests : MatchTest
         Assert.Equal(1, Static.playerData.nextCardSelection.Count);
         Scenes.gameMenu.OpenCardSelect();
         Assert.True(Host.RunUntil(() => Host.ActiveScene == "CardSelect"));
+        // The chosen match ends: the rebuilt list no longer holds it, and Start begins a new match.
+        matches.value = i;
+        int n = Srv("socket End_Game gina");
+        gina.Emit("End_Game", D(id));
+        Assert.True(Host.RunUntil(() => Srv("socket End_Game gina") > n));
         ctl.onBackButton();
         Assert.True(Host.RunUntil(() => Host.ActiveScene == "GameMenu"));
+        Scenes.gameMenu.OpenActiveMatches();
+        Assert.True(Host.RunUntil(() => Scenes.activeMatchesMenu.gameObject.activeSelf));
+        Scenes.gameMenu.OpenCardSelect();
+        Assert.True(Host.RunUntil(() => Host.ActiveScene == "CardSelect"));
+        Assert.DoesNotContain(matches.options, o => o.text.Contains(id.Substring(0, 5)));
+        Assert.Equal(0, matches.value);
+        ctl.StartMatchPressed();
+        Assert.True(Host.RunUntil(() => Host.ActiveScene == "GameMenu" && Scenes.matchSelectMenu.gameObject.activeSelf));
     }
 }

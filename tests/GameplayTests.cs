@@ -164,12 +164,16 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void GameplaySetsUpTheServersMatch()
+    public void GameplaySetsUpTheServersMatch() => AwayFromUtc(() =>
     {
         var bob = new Opponent("bob");
         Make(bob);
         int n = Srv("socket roundetails alice " + id);
         Join();
+        Assert.True(Host.RunUntil(() => Logged("Server time offset")));
+        Assert.InRange(Static.serverTimeOffset.TotalSeconds, -5, 5);
+        Host.Frame();
+        Assert.InRange(gm.remainingTime, 1, 35);
         Assert.Equal(id, gm.match.id);
         Assert.Equal(3, pGrid.CardList.Count);
         Assert.Equal(new Vector3(5, -5, 0), pGrid.CardList[1].transform.localPosition);
@@ -185,7 +189,7 @@ public class GameplayTests : GameTest
         Assert.Equal(3, Stars(oArc));
         Assert.Equal(-1, oArc.transform.localScale.x);
         Assert.True(Host.RunUntil(() => Srv("socket roundetails alice " + id) > n));
-    }
+    });
 
     [Fact]
     public void PlayingACardSendsTheMoveAndLocksDragging()

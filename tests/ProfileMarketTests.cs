@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Blockchain.Contracts.MarketPlace;
 using Blockchain.Contracts.MarketPlace.ContractDefinition;
@@ -241,6 +242,16 @@ public class ProfileMarketTests : GameTest
         Stars();
         int cards = Static.playerData.cards;
         int minted = CardFunctions.minted[RSBE.TYPE.PAPER];
+        // A purchase that the node never gets starts no cooldown.
+        var url = Static.ethNetworkURL;
+        Static.ethNetworkURL = Closed;
+        try
+        {
+            mintC.OnTokenPressed(2);
+            Assert.True(Host.RunUntil(() => Logged("Transfer txn hash:")));
+        }
+        finally { Static.ethNetworkURL = url; }
+        Assert.False(Logged("purchased from mint"));
         mintC.OnTokenPressed(2);
         Assert.True(Host.RunUntil(() => Logged("2 purchased from mint")));
         var b1 = b0 - Nethereum.Web3.Web3.Convert.FromWei(MarketFunctions.cardPrice);
@@ -272,6 +283,18 @@ public class ProfileMarketTests : GameTest
         CardFunctions.minted[RSBE.TYPE.SCISSORS] = -999;
         counter.UpdateCounter();
         Assert.Equal(new[] { "1000", "999", "1k" }, new[] { Count(0), Count(1), Count(2) });
+
+        // Failed queries still end every update.
+        var url = typeof(CardFunctions).GetField("_url", BindingFlags.NonPublic | BindingFlags.Static);
+        var running = typeof(CardFunctions).GetField("routinesRunning", BindingFlags.NonPublic | BindingFlags.Static);
+        url.SetValue(null, Closed);
+        try
+        {
+            CardFunctions.UpdateSupply();
+            Assert.True((int)running.GetValue(null) > 0);
+            Assert.True(Host.RunUntil(() => (int)running.GetValue(null) == 0));
+        }
+        finally { url.SetValue(null, Static.ethNetworkURL); }
         CardFunctions.EachSupply = 0;
     }
 

@@ -56,7 +56,7 @@ public class RulesTests : GameTest
     }
 
     [Fact]
-    public void MatchDataReadsTheServerMatchAndItsRounds()
+    public void MatchDataReadsTheServerMatchAndItsRounds() => AwayFromUtc(() =>
     {
         Static.username = "bea";
         D U(string n) => new D { ["username"] = n };
@@ -66,12 +66,12 @@ public class RulesTests : GameTest
         var m = MatchData.FromDictionary(d);
         Assert.Equal(("g1", RSBE.MATCH_TYPE.SHORT, RSBE.MATCH_STATUS.ACTIVE, 2, 9, 1, false), (m.id, m.type, m.status, m.clientRole, m.rounds, m.currentRound, m.BothJoined));
         Assert.Equal((5, 3), (m.getStars(RSBE.SIDE.PLAYER), m.getStars(RSBE.SIDE.OPPONENT)));
-        Assert.Equal(DateTime.Parse("2024-01-02T03:04:05Z"), m.LastMoveTime());
+        Assert.Equal(new DateTime(2024, 1, 2, 3, 4, 5), m.LastMoveTime());
         Assert.Null(m.OpponentsLastMove());
         Assert.Equal(RSBE.DECISION.NONE, m.GetLastResult());
         m.RoundList.Add(new D { ["player1"] = Move("ROCK", 7, "2024-01-02T03:05:00Z"), ["player2"] = Move("PAPER", 8, "2024-01-02T03:05:09Z") });
         m.RoundList.Add(new D { ["player1"] = Move("SCISSOR", 9, "2024-01-02T03:06:00Z") });
-        Assert.Equal(DateTime.Parse("2024-01-02T03:05:09Z"), m.LastMoveTime());
+        Assert.Equal(new DateTime(2024, 1, 2, 3, 5, 9), m.LastMoveTime());
         var o = m.OpponentsLastMove();
         Assert.Equal((7, RSBE.TYPE.ROCK, "al"), (o.id, o.type, o.owner));
         Assert.Equal(RSBE.DECISION.WIN, m.GetLastResult());
@@ -84,6 +84,6 @@ public class RulesTests : GameTest
         Assert.Equal((1, 3, true, DateTime.MinValue), (m.clientRole, m.getStars(RSBE.SIDE.PLAYER), m.BothJoined, m.startDate));
         Assert.Equal((8, RSBE.TYPE.PAPER, "bea", RSBE.DECISION.LOSE), (o.id, o.type, o.owner, m.GetLastResult()));
         Assert.Same(MatchData.nullMatch, MatchData.FromDictionary(new D()));
-    }
+    });
 
 }

@@ -80,7 +80,19 @@ public abstract class GameTest
         Static.currentMatch = Static.nextMatch = MatchData.nullMatch;
         Static.mouseCanDrag = true;
         typeof(ServerManager).GetField("connected", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        // The reset engine stopped the supply queries that were still running.
+        typeof(Roshambo.Blockchain.CardFunctions).GetField("routinesRunning", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
         Lang.SetLanguage(Lang.LANGUAGE.ENGLISH);
+    }
+
+    /// <summary>Runs a test on a client whose time zone is not UTC.</summary>
+    protected static void AwayFromUtc(Action test)
+    {
+        var tz = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "America/New_York");
+        TimeZoneInfo.ClearCachedData();
+        try { test(); }
+        finally { Environment.SetEnvironmentVariable("TZ", tz); TimeZoneInfo.ClearCachedData(); }
     }
 
     protected static int Srv(string line) { lock (ServerFixture.Output) return ServerFixture.Output.Count(l => l.StartsWith(line)); }

@@ -48,8 +48,9 @@ namespace Roshambo.Blockchain{
         
 	        yield return queryRequest.Query(new Supply_of_each_tokenFunction(){},cards_contract);
 	        // The on-chain integer is narrowed to int, so a value above int.MaxValue would not
-	        // fit.
-	        EachSupply = (int)queryRequest.Result.ReturnValue1;
+	        // fit. A failed query leaves the earlier supply in place.
+	        if (queryRequest.Result != null)
+	            EachSupply = (int)queryRequest.Result.ReturnValue1;
 
 	        routinesRunning--;
 	    }

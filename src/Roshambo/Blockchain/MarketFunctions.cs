@@ -47,9 +47,9 @@ namespace Roshambo.Blockchain {
             var transactionTransferHash = transactionTransferRequest.Result;
             Debug.Log("Transfer txn hash:" + transactionTransferHash);
             routinesRunning--;
-            // The callback runs even when Result is empty, so callers cannot tell success from
-            // failure here.
-            callback();
+            // The callback runs only when the transaction was signed and sent.
+            if (transactionTransferRequest.Exception == null)
+                callback();
         }
     }
 }

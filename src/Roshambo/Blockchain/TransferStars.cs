@@ -29,7 +29,6 @@ namespace Roshambo.Blockchain
         #endregion
 
         public static TransferStars Instance;
-        private static int attempts;
         private const int ATTEMPT_MAX = 3;
 
         private void Awake()
@@ -44,9 +43,8 @@ namespace Roshambo.Blockchain
 
         public IEnumerator StarTransaction(TransferResult result, int stars)
         {
-            // The counter is static, so it is shared by every running transfer. Starting a new
-            // transfer resets it for any transfer still in progress.
-            attempts = 0;
+            // Each transfer counts its own attempts.
+            int attempts = 0;
             // Build the transaction
             TransactionInput transactionInput = starContractService.CreateTransferTransactionInput(Static.walletAddress, Static.privateKey,
                                                                                                    new HexBigInteger(stars), new HexBigInteger(50000), null, new HexBigInteger(0));

@@ -156,8 +156,9 @@ namespace Roshambo.Networking
         Debug.Log(packet);
         var data = args[0] as Dictionary<string, System.Object>;
         // The offset is local UTC minus server time. For example, local 12:00:05 against server
-        // 12:00:00 gives +5 s, and ServerTime subtracts it again.
-        Static.serverTimeOffset = System.DateTime.UtcNow - System.DateTime.Parse(data["date"] as string);
+        // 12:00:00 gives +5 s, and ServerTime subtracts it again. The server's time is read as UTC,
+        // whatever the local time zone.
+        Static.serverTimeOffset = System.DateTime.UtcNow - System.DateTime.Parse(data["date"] as string, null, System.Globalization.DateTimeStyles.AdjustToUniversal);
         Debug.Log($"Server time offset{Static.serverTimeOffset}");
       });
 

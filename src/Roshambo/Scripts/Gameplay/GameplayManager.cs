@@ -63,7 +63,7 @@ namespace Roshambo.Scripts.Gameplay
         /// End time is the last move plus round length plus BUFFER_TIME, so a 60 s round counts
         /// down from 65 s of wall time.
         /// </summary>
-        DateTime startTime; // Local Time of "Move Is Made" after "Round Is Ready"
+        DateTime startTime; // UTC Time of "Move Is Made" after "Round Is Ready"
         DateTime endTime;  // startTime + roundLength
         const int BUFFER_TIME = 5; // Seconds added to net time for network latency
         public double remainingTime
