@@ -11,7 +11,7 @@ public class API {
     public static readonly string CREATE_USER = Static.serverUrl + "/app/register/createUser";
 
     // MARKET
-    public static readonly string MARKET_ALL_ITMES = Static.serverUrl + "/app/bidding/getallItems";
+    public static readonly string MARKET_ALL_ITEMS = Static.serverUrl + "/app/bidding/getallItems";
     public static readonly string MARKET_SELL = Static.serverUrl + "/app/bidding/sellitem";
     public static readonly string MARKET_BUY = Static.serverUrl + "/app/bidding/buyitem";
 

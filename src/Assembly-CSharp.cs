@@ -404,7 +404,7 @@ public class BuyP2PController : MonoBehaviour
     // GetAll REQUEST
     IEnumerator RequestAllItems()
     {
-        UnityWebRequest req = UnityWebRequest.Get(API.MARKET_ALL_ITMES);
+        UnityWebRequest req = UnityWebRequest.Get(API.MARKET_ALL_ITEMS);
         yield return req.SendWebRequest();
         if (req.isHttpError || req.isNetworkError)
         {
@@ -600,7 +600,7 @@ public class ActiveMatchController : MonoBehaviour
     [SerializeField]
     private int listingsPerPage = 10;
     private int currentPage;
-    private float listingHieght = 170;
+    private float listingHeight = 170;
     [SerializeField]
     private GameObject ListingPrefab;
     [SerializeField]
@@ -686,7 +686,7 @@ public class ActiveMatchController : MonoBehaviour
         Vector2 scrollSize = scrollTransform.sizeDelta;
         // One extra row of height is added beyond the listings. With 3 matches the content is 170
         // * 4 = 680 tall, and with none it is still 170.
-        scrollSize.y = (listingHieght * (addedCounter + 1));
+        scrollSize.y = (listingHeight * (addedCounter + 1));
         scrollTransform.sizeDelta = scrollSize;
 
         // activeListings is static and only used to log when the count changes, so the log is not

@@ -44,8 +44,8 @@ public class GameMenuController : MonoBehaviour
     {
         SceneManager.LoadScene("Gamemenu");
         yield return null;
-        GameMenuController gameMenuContoller = ServerManager.gameMenuController;
-        gameMenuContoller.ShowMenu(gameMenuContoller.MatchSelect);
+        GameMenuController gameMenuController = ServerManager.gameMenuController;
+        gameMenuController.ShowMenu(gameMenuController.MatchSelect);
     }
     /// <summary>
     /// Hides the old panel before showing the new one, so passing the panel that is already current

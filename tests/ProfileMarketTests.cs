@@ -217,7 +217,7 @@ public class ProfileMarketTests : GameTest
         Assert.Equal(65, card.data.id);
         Assert.Contains("PAPER", GameObject.Find("CardFace").GetComponent<Animator>().triggers);
 
-        var field = typeof(API).GetField("MARKET_ALL_ITMES");
+        var field = typeof(API).GetField(nameof(API.MARKET_ALL_ITEMS));
         var url = field.GetValue(null);
         field.SetValue(null, "http://127.0.0.1:1/");
         try

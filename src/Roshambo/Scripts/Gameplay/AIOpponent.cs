@@ -18,7 +18,7 @@ namespace Roshambo.Scripts.Gameplay
         private bool playersMovedFlag = false; // first player to make move ?
         int halfRound;
         int quarterRound;
-        int eightRound;
+        int eighthRound;
 
         bool activated;
         
@@ -29,7 +29,7 @@ namespace Roshambo.Scripts.Gameplay
             // the first plan falls in the range 8 to 21.
             halfRound = gm.match.roundLength / 2; 
             quarterRound = halfRound/2;
-            eightRound = quarterRound/2;
+            eighthRound = quarterRound/2;
             makeMoveTime = halfRound + UnityEngine.Random.Range(-quarterRound,quarterRound);
             Debug.Log($"Make move time {makeMoveTime}");
         }
@@ -44,7 +44,7 @@ namespace Roshambo.Scripts.Gameplay
             {
                 // Runs every frame until the AI moves, and Max only lets the mark rise, so the
                 // move comes sooner but never later than planned.
-                int t = (int)(gm.remainingTime) - UnityEngine.Random.Range(eightRound,quarterRound);
+                int t = (int)(gm.remainingTime) - UnityEngine.Random.Range(eighthRound,quarterRound);
                 makeMoveTime = Mathf.Max(t, makeMoveTime);
             }
             
