@@ -554,7 +554,7 @@ public class MintController : MonoBehaviour
     public void OnTokenPressed(int token_type) {
 
         //Check if we are under time limit to purchase
-        double timeDif = ((TimeSpan)(DateTime.Now - lastMint)).TotalSeconds;
+        double timeDif = (DateTime.Now - lastMint).TotalSeconds;
         if (timeDif  > MINT_WAIT)
         {
             buyToken(token_type, () =>

@@ -106,6 +106,6 @@ public class KeyOutputManager : MonoBehaviour {
     /// </summary>
     public void ClickField(TMP_InputField field) {
         UTools.Clipboard = field.text;
-        GameObject clip = Instantiate(clipboardPrefab, field.transform);
+        Instantiate(clipboardPrefab, field.transform);
     }
 }

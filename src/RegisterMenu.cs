@@ -185,7 +185,7 @@ public class RegisterMenu : MonoBehaviour
             }
             else if (response["status"] == 400)
             {
-                ShowValidationMessage((string)response["response"]["message"]);
+                ShowValidationMessage(response["response"]["message"]);
                 spinner.Stop();
                 registerButton.gameObject.SetActive(true);
             }

@@ -36,7 +36,7 @@ namespace Roshambo.Blockchain {
             // The counter goes up before the yield and down only after the transaction returns, so
             // it counts purchases still in flight.
             routinesRunning++;
-            var transferFunction = new global::Blockchain.Contracts.MarketPlace.ContractDefinition.BuyCardFromAdminFunction() {
+            var transferFunction = new BuyCardFromAdminFunction() {
                 // The card price is sent as the transaction value rather than as a function
                 // argument.
                 AmountToSend = cardPrice,

@@ -40,7 +40,7 @@ namespace Roshambo.Blockchain
         public static void CreateAccount(string password)
         {
             //Create the account
-            var account = Nethereum.Signer.EthECKey.GenerateKey();
+            var account = EthECKey.GenerateKey();
 
             //Get the public address
             Static.walletAddress = account.GetPublicAddress();
@@ -55,8 +55,7 @@ namespace Roshambo.Blockchain
             var service = new KeyStoreService();
 
             //Encrypt it into JSON format to be save
-            var encryptedJSON = service.EncryptAndGenerateDefaultKeyStoreAsJson(password, privateKeyBytes, Static.walletAddress);
-            Static.encryptedJSON = encryptedJSON;
+            Static.encryptedJSON = service.EncryptAndGenerateDefaultKeyStoreAsJson(password, privateKeyBytes, Static.walletAddress);
         }
         #endregion
 

@@ -122,7 +122,7 @@ namespace Roshambo.Networking
       });
 
       socket.On("start_match_response", (socket, packet, args) => {
-        Debug.Log("Start Match " + (packet));
+        Debug.Log("Start Match " + packet);
 
         var data = args[0] as Dictionary<string,object>;
         // The server sends this to both players. The sender either starts now or waits for the
@@ -149,7 +149,7 @@ namespace Roshambo.Networking
       });
 
       socket.On("End_Game_response", (socket, packet, args) => {
-        Debug.Log((packet));
+        Debug.Log(packet);
       });
 
       socket.On("server_time_response", (socket, packet, args) => {
@@ -244,7 +244,7 @@ namespace Roshambo.Networking
     /// Pays the stars for match.rounds and waits for the transfer to settle; NONE and PENDING both
     /// count as unsettled.
     /// </summary>
-    static System.Collections.IEnumerator sendStarsForNewMatch(MatchData match)
+    static IEnumerator sendStarsForNewMatch(MatchData match)
     {
       TransferResult result = new TransferResult();
 
@@ -269,7 +269,7 @@ namespace Roshambo.Networking
       }
     }
 
-    public static System.Collections.IEnumerator WaitForOpponentTimeout()
+    public static IEnumerator WaitForOpponentTimeout()
     {
       float wait = 0;
       // Exits early once both players have joined; otherwise the dialog appears after the time
@@ -445,7 +445,7 @@ namespace Roshambo.Networking
       {
         if (match.id == matchID)
         {
-          Debug.Log("Retrieved Match " + (string)match.id + " - " + match.json_string);
+          Debug.Log("Retrieved Match " + match.id + " - " + match.json_string);
           callback(match);
           yield break;
         }
@@ -533,8 +533,8 @@ namespace Roshambo.Networking
           Debug.Log("Stars and Cards " + req.downloadHandler.text);
 
           JSONNode content = JSON.Parse(req.downloadHandler.text);
-          Static.playerData.stars = (int)content["stars"];
-          Static.playerData.cards = (int)content["cards"];
+          Static.playerData.stars = content["stars"];
+          Static.playerData.cards = content["cards"];
         }
         else
           Debug.Log("Response " + req.responseCode);

@@ -55,7 +55,7 @@ namespace Roshambo.Scripts.Gameplay
         {
             // The scale is copied at the start and restored exactly at the end, so repeated flips
             // do not shrink the card.
-            var scale = 1.0f * transform.localScale;
+            var scale = transform.localScale;
             // The card narrows toward 0.1 wide, swaps faces when it is near edge-on, then widens
             // again.
             while (transform.localScale.x > 0.1f + 0.01f * scale.x)

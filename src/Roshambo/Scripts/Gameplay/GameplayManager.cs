@@ -239,7 +239,7 @@ namespace Roshambo.Scripts.Gameplay
             // BETWEEN_ROUNDS.
             while (match.status == RSBE.MATCH_STATUS.ACTIVE)
             {
-                int remaining = printCountdownClock();
+                printCountdownClock();
                 yield return new WaitForSeconds(0.2f);
             }
             yield return null;
