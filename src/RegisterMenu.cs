@@ -75,7 +75,7 @@ public class RegisterMenu : MonoBehaviour
                 if (UTools.IsValidEmail(email.text))
                 {
 
-                    if (password.text.Length >= 5)
+                    if (password.text.Length >= RSBE.PASSWORD_MIN_LENGTH)
                     {
 
                         if (password.text == passwordRepeat.text)

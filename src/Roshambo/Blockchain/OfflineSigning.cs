@@ -22,10 +22,9 @@ namespace Roshambo.Blockchain
       var url = Static.ethNetworkURL;
       var account = new Account(Static.privateKey);
       var web3 = new Web3(account, url);
-      // Both addresses are fixed, so this always signs a transfer on the same token contract to
-      // the same recipient.
-      var contractAddress = "0x0A27A7370D14281152f7393Ed6bE963C2019F5fe";
-      var toAddress = "0x153530734b4faa6827a81e62b8dd2401675b7411";
+      // The star token contract and the star receiver, as the match payment uses them.
+      var contractAddress = ContractService.starContractAddress;
+      var toAddress = ContractService.starReceiverAddress;
       var contractTransactionHandler = web3.Eth.GetContractTransactionHandler<TransferFunction>();
       var transfer = new TransferFunction()
       {
