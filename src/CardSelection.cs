@@ -25,7 +25,6 @@ public class CardSelection {
         if (cards[position] != null) {
             return false;
         }
-        card.position = position;
         cards[position] = card;
         card.Select(position);
         Count++;
